@@ -1,0 +1,90 @@
+using UnityEngine;
+using NorvelixLibrary;
+
+/// <summary>
+/// A projectile that reacts to pause and fast-speed events by resetting its force, and disables
+/// itself once off screen.
+/// </summary>
+public class O_Bullet : MonoBehaviour, IEventListener
+{
+    Rigidbody2D ballRigidbody;
+    public Vector3 launchPos;
+    public int lv;
+
+    void Start()
+    {
+        // The listener is registered in Start, which runs only once per object. If a disabled
+        // bullet is re-enabled, its listeners are not registered again.
+        InitEventListener();
+        ballRigidbody = GetComponent<Rigidbody2D>();
+    }
+
+    void InitEventListener()
+    {
+        M_EventManager.Instance.AddListener(EnumList.EVENT_TYPE.PAUSE, OnEvent);
+        M_EventManager.Instance.AddListener(EnumList.EVENT_TYPE.FAST_SPEED, OnEvent);
+    }
+
+    public void RemoneEventListener()
+    {
+        M_EventManager.Instance.RemoveListener(EnumList.EVENT_TYPE.PAUSE, OnEvent);
+        M_EventManager.Instance.RemoveListener(EnumList.EVENT_TYPE.FAST_SPEED, OnEvent);
+    }
+
+    public void OnEvent(EnumList.EVENT_TYPE eventType, Component sender, object param = null)
+    {
+        switch (eventType)
+        {
+            case EnumList.EVENT_TYPE.PAUSE:
+                OnPause((bool)param);
+                break;
+            case EnumList.EVENT_TYPE.FAST_SPEED:
+                OnFastSpeed((bool)param);
+                break;
+            default:
+                break;
+        }
+    }
+
+    void OnPause(bool param)
+    {
+        if (param)
+        {
+            // Zeroing velocity freezes the bullet. On resume, force is applied along transform.up,
+            // so the direction comes from the rotation, not the old velocity.
+            ballRigidbody.velocity = Vector2.zero;
+        }
+        else if (!param)
+        {
+            ballRigidbody.AddForce(transform.up * SettingVar.BALL_VELOCITY);
+        }
+    }
+
+    void OnFastSpeed(bool param)
+    {
+        if (param)
+        {
+            // Velocity is cleared before the force is applied; otherwise the new force would add
+            // to the current speed instead of replacing it.
+            ballRigidbody.velocity = Vector2.zero;
+            ballRigidbody.AddForce(transform.up * SettingVar.BALL_VELOCITY * SettingVar.FAST_SPEED);
+        }
+        else if (!param)
+        {
+            ballRigidbody.velocity = Vector2.zero;
+            ballRigidbody.AddForce(transform.up * SettingVar.BALL_VELOCITY);
+        }
+    }
+
+    void Update()
+    {
+        Vector3 tmp = Camera.main.WorldToScreenPoint(this.gameObject.transform.position);
+        if (tmp.x > Screen.width || tmp.x < 0 || tmp.y > Screen.height || tmp.y < 0)
+        {
+            // Listeners are removed before deactivating, so an off-screen bullet no longer
+            // receives pause or speed events.
+            RemoneEventListener();
+            this.gameObject.SetActive(false);
+        }
+    }
+}
