@@ -14,7 +14,7 @@ public class CrossMarketingManager : MonoBehaviour
     public RawImage img;
     public GameObject crossCanvas;
     private string MarketURL;
-    const string GetDataURL = "http://203.0.113.10/get_url";
+    public string GetDataURL = "http://203.0.113.10/get_url";
     const string key = "game_id";
     const int value = 26;
 
@@ -113,7 +113,7 @@ public class CrossMarketingManager : MonoBehaviour
     {
         if (!ObscuredPrefs.HasKey(WILL_SHOW_AFTER_RETENSION_KEY))
         {
-            ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, willShowAfterRetension);
+            ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, this.willShowAfterRetension);
         }
         int willShowAfterRetension = ObscuredPrefs.GetInt(WILL_SHOW_AFTER_RETENSION_KEY) - 1;
         ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, willShowAfterRetension);

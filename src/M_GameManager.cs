@@ -152,7 +152,7 @@ public class M_GameManager : MonoBehaviour, IEventListener, IStateObject
                 OnPause((bool)param);
                 break;
             case EVENT_TYPE.CHANGE_GAME_STATE:
-                OnChangeGameState((GAME_STATE)param);
+                ChangeState((GAME_STATE)param);
                 break;
             case EVENT_TYPE.FAST_SPEED:
                 OnFastSpeed((bool)param);
@@ -188,7 +188,7 @@ public class M_GameManager : MonoBehaviour, IEventListener, IStateObject
         isPause = tmp;
     }
 
-    private void OnChangeGameState(GAME_STATE param)
+    public void ChangeState(GAME_STATE param)
     {
         this.gameState = param;
     }

@@ -291,15 +291,14 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         }
         #endregion
 
-        // WaitForSeconds in WavePanelActive runs on scaled time. Resetting the time scale to 1
-        // first keeps the 2.5 s banner hold at real length even if the wave ended sped up or
-        // paused.
+        // The time scale goes back to 1, so a wave that ended sped up or paused does not carry it
+        // into the clear banner or the next wave.
         Time.timeScale = 1;
         DOTween.timeScale = 1;
 
         possiblePanel.SetActive(false);
 
-        StartCoroutine(WavePanelActive());
+        StartCoroutine(WaveClearCoroutine());
     }
 
     /// <summary>
@@ -465,7 +464,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         possiblePanel.SetActive(false);
 
         GameOverFadeControl(true);
-        OnClickInGameExitYes(2.5f);
+        StartCoroutine(GameOverCoroutine());
 
         // This compares the wave stored in M_DataManager's dbData with 50 and sets isLogoSeen and
         // isSeenCrossMarketing to match. The same values are also posted for storage.
@@ -704,7 +703,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
             // The coroutine starts here, before isFirst is posted. Its first prompt is set up
             // within this call.
-            StartCoroutine(Tutoraial());
+            StartCoroutine(TutorialCoroutine());
 
             if (isCompleteTutorial)
             {
@@ -731,6 +730,33 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     }
 
     #region 글로벌 튜토리얼 로직
+
+    /// <summary>
+    /// Shows a step's prompt on the banner text and points the finger at that create button; the
+    /// last step hides the finger.
+    /// </summary>
+    private void SetTutorial(bool isEnd, string message, int buttonIndex)
+    {
+        waveClearText.text = message;
+        fingureObject.transform.position = flowerCreateButton[buttonIndex].transform.position;
+        fingureObject.SetActive(!isEnd);
+    }
+
+    // Each wait of Tutoraial ends when OnNextTutorial moves the tutorial to its next step.
+    private IEnumerator WaitForFlowerCreateButtonClick { get { return WaitForNextTutorial(); } }
+    private IEnumerator WaitForTutorialUpgrade { get { return WaitForNextTutorial(); } }
+    private IEnumerator WaitForTutorialDoubleFlower { get { return WaitForNextTutorial(); } }
+    private IEnumerator WaitForTutorialSetShield { get { return WaitForNextTutorial(); } }
+    private IEnumerator WaitForTutorialWaveClear { get { return WaitForNextTutorial(); } }
+
+    private IEnumerator WaitForNextTutorial()
+    {
+        int step = tmpTutorialIndex;
+        while (tmpTutorialIndex == step)
+        {
+            yield return null;
+        }
+    }
 
     /// <summary>
     /// Each step shows its prompt and then yields on a wait object. The steps are plain ifs, not
@@ -809,7 +835,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.NEXT_TUTORIAL, this, null);
 
-        StartCoroutine(TutorialPanelActive());
+        StartCoroutine(setTutorialCompleteMessage());
     }
 
     public IEnumerator TutorialPanelActive()

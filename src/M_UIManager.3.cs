@@ -589,7 +589,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     public void ClickInApp(bool tmp)
     {
         M_SoundManager.Instance.click.Play();
-        StartCoroutine(InApp(tmp));
+        StartCoroutine(ControlInAppPanelCoroutine(tmp));
         Debug.Log("UIManager ClickInApp");
         MyGameSDK.AdsMgr.getInstance().showExtraAd("ClickInApp");  // 전면 광고 호출
     }
@@ -643,12 +643,6 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
         }
     }
-
-    public IEnumerator Pause()
-    {
-        yield return new WaitForEndOfFrame();
-    }
-
 
     public void ClickEdit()
     {

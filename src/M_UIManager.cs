@@ -38,6 +38,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     private GameObject inAppPanel;
     private Image pausePanelImage;
     private Image inAppPanelImage;
+    public Text noAdsText;
     private GameObject flowerSelectPanel;
     private GameObject motherSelectPanel;
     private GameObject waveClearPanel;

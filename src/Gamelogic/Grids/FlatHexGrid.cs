@@ -19,7 +19,7 @@ public class FlatHexGrid<TCell> :
 	ISupportsEdgeGrid<FlatRhombPoint>
 {
 	#region Unique Static Constructors
-	public FlatHexGrid(int width, int height) : this(width, height, p => DefaultContains(p, width, height)) {}
+	public FlatHexGrid(int width, int height) : this(width, height, p => DefaultContains(p, width, height), FlatHexPoint.Zero) {}
 
 	/// <summary>
 	/// Cells are stored relative to offset. Points move by offset going in and move back by it

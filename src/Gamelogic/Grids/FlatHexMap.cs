@@ -48,8 +48,8 @@ public class FlatHexMap : AbstractMap<FlatHexPoint>
 		var widthID = Mathf.FloorToInt((upDiagonalID - XYCorrection + 1)/3);
 
 		var hX = -heightID - widthID;
-		var hY = -heightID;
-		// Both coordinates are negated twice, so the result is (heightID + widthID, heightID).
+		var hY = heightID;
+		// heightID counts rows downward, so the result is (heightID + widthID, -heightID).
 		return new FlatHexPoint(-hX, -hY);
 	}
 	#endregion

@@ -195,7 +195,7 @@ namespace Gamelogic.Grids2
 		#region Event Functions
 		/// <summary>
 		/// Rebuilds saved flowers from dbData outside the tutorial. Each PICK_FLOWER and
-		/// CREATE_FLOWER post is expected to run its listeners synchronously, because the next
+		/// LOAD_FLOWER post is expected to run its listeners synchronously, because the next
 		/// lines read flowerObject entries that OnSetFlowerGrid adds during the post.
 		/// </summary>
 		void OnInitGame()
@@ -210,10 +210,10 @@ namespace Gamelogic.Grids2
 					M_EventManager.Instance.PostNotification(EVENT_TYPE.PICK_FLOWER, this, value.kind);
 					if (value.kind != CANNON_KIND.LINE)
 					{
-						// Must be set before the CREATE_FLOWER post, because OnSetFlowerGrid keys
+						// Must be set before the LOAD_FLOWER post, because OnSetFlowerGrid keys
 						// the new flower by nowCreateFlower.
 						nowCreateFlower = value.grid;
-						M_EventManager.Instance.PostNotification(EVENT_TYPE.CREATE_FLOWER, this, new Vector3(GridMap.GridToWorld(value.grid).x, GridMap.GridToWorld(value.grid).y, SettingVar.FLOWER_POSITION_STANDARD * value.grid.Y));
+						M_EventManager.Instance.PostNotification(EVENT_TYPE.LOAD_FLOWER, this, new Vector3(GridMap.GridToWorld(value.grid).x, GridMap.GridToWorld(value.grid).y, SettingVar.FLOWER_POSITION_STANDARD * value.grid.Y));
 						grid[value.grid].SetState(false);
 						grid[value.grid].SetType(value.kind, gridFlowerSprite[(int)value.kind]);
 						flowerObject[value.grid].hp = value.hp;

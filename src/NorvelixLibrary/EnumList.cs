@@ -1,0 +1,114 @@
+namespace NorvelixLibrary.EnumList
+{
+    /// <summary>
+    /// The first six kinds index every six-slot flower array (sprites, prices, counts), so their
+    /// order must stay as it is.
+    /// </summary>
+    public enum CANNON_KIND
+    {
+        FAST,
+        BACK,
+        POISON,
+        SPLASH,
+        AGGRO,
+        LINE,
+        EMPTY,
+        MOTHER,
+        NORMAL
+    }
+
+    public enum GAME_STATE
+    {
+        READY,
+        PLAY,
+        OVER,
+        TITLE
+    }
+
+    public enum EVENT_TYPE
+    {
+        //매니저
+        INIT_EVENT_LISTENER_IN_MANAGER,
+        CHANGE_SCENE,
+        CHANGE_GAME_STATE,
+        INIT_GAME,
+        INIT_GAME_TITLE,
+        PAUSE,
+        FAST_SPEED,
+        GAME_OVER,
+        ONE_MORE,
+        SHAKE_CAMERA,
+        //데이터
+        USER_ROAD,
+        DATA_ROAD,
+        DATA_SAVE,
+        UPDATE_BEST_SCORE,
+        UPDATE_IS_BGM_MUTE,
+        UPDATE_IS_EFFECT_MUTE,
+        UPDATE_IS_BUY_NO_ADS,
+        UPDATE_IS_FIRST,
+        UPDATE_IS_HAVE_DATA,
+        UPDATE_SEEN_ADS,
+        UPDATE_VARIABLE_CLEAR,
+        UPDATE_IS_COMPLETE_FLOWER,
+        //웨이브
+        INIT_WAVE,
+        START_GAME,
+        RENEW_WAVE,
+        PLUS_WAVE,
+        WAVE_CLEAR,
+        NEXT_TUTORIAL,
+        TUTORIAL_CLEAR,
+        ADD_SCORE,
+        ADD_WATER,
+        //그리드
+        CLICK_GRID,
+        ACTIVE_GRID,
+        SETS_OBJECT_CONTROL,
+        PICK_FLOWER,
+        SELECT_FLOWER,
+        SELECT_MOTHER,
+        SET_FLOWER_GRID,
+        SET_LOAD_FLOWER,
+        SET_IS_DESTINATION,
+        SET_MOVE_WHITE_FLOWER_OBJECT,
+        //꽃
+        INIT_CANNON,
+        CREATE_FLOWER,
+        CREATE_FLOWER_SEND_UI,
+        CREATE_WHITE_FLOWER_FIRST,
+        CREATE_WHITE_FLOWER_SECOND,
+        LOAD_FLOWER,
+        LOAD_WHITE_FLOWER_SECOND,
+        MOVE_FLOWER,
+        MOVE_WHITE_FLOWER_SECOND,
+        UPGRADE_FLOWER,
+        UPGRADE_WHITE_FLOWER_SECOND,
+        WHITE_FLOWER_UPGRADE,
+        UPGRADE_WATER_TEXT,
+        UPGRADE_WHITE_FLOWER_LV_TEXT,
+        HEAL_FLOWER,
+        SELL_FLOWER,
+        DESTROY_FLOWER,
+        DESTROY_FLOWER_IN_SETS,
+        SPEND_WATER_CREATE_FLOWER,
+        //게이지
+        CREATE_GAUGE,
+        CHANGE_GAUGE,
+        DAMAGE_GAUGE,
+        CHANGE_MOTHER_GAUGE,
+        HIT_FLOWER_ACTIVE_GAUSE,
+        HIT_MOTHER_ACTIVE_GAUGE,
+        ALL_GAUSE_ACTIVE_CONTROL,
+        RENEW_WHITE_GAUGE_POSITION,
+        GUIDE_ACTIVE,
+        //벌레
+        KILL_BUG,
+        DESTROY_BUG,
+        DESTROY_BLOCK,
+        BOMB,
+        CREATE_BLOOD,
+        CREATE_BALCK_BLOOD,
+        CREATE_POISON_GAS
+    }
+}
