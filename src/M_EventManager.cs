@@ -48,8 +48,9 @@ public class M_EventManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Calls the listeners added before the post began; one removed during the post is skipped,
-    /// one added during it hears the next post. A listener whose object was destroyed is dropped.
+    /// Calls each listener once, in order; one removed during the post is skipped, one added during
+    /// it hears it too (M_UIManager adds O_Sets while INIT_GAME runs). A listener whose object was
+    /// destroyed is dropped.
     /// </summary>
     public void PostNotification(EVENT_TYPE eventType, Component sender, object param = null)
     {
@@ -58,12 +59,11 @@ public class M_EventManager : MonoBehaviour
             return;
         }
         List<OnEventHandler> eventListeners = listeners[eventType];
-        foreach (OnEventHandler listener in eventListeners.ToArray())
+        HashSet<OnEventHandler> heard = new HashSet<OnEventHandler>(ReferenceEqualityComparer.Instance);
+        OnEventHandler listener;
+        while ((listener = eventListeners.Find(l => !heard.Contains(l))) != null)
         {
-            if (!eventListeners.Contains(listener))
-            {
-                continue;
-            }
+            heard.Add(listener);
             if (listener.Target is Object target && target == null)
             {
                 eventListeners.Remove(listener);

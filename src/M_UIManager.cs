@@ -537,6 +537,8 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         yield return new WaitForSeconds(1f);
         // The title state is entered only after the logo has faded out.
         M_GameManager.Instance.ChangeState(EnumList.GAME_STATE.TITLE); // Logo가 화면 전환 주체가 되는 상태 변환
+        // Hides the faded logo panel, marks the logo seen and starts the music.
+        StartCoroutine(LogoCoroutine());
     }
     #endregion
     #endregion

@@ -570,6 +570,7 @@ public class O_Creator : MonoBehaviour, IEventListener {
             // timer is the delay before the first spawn; after a pause it holds the time left in
             // the interrupted interval, so resuming does not restart a full BLOCK_TERM.
             yield return new WaitForSeconds(timer);
+            timer = 0;
             // Resetting tmpTimer here lets Update measure elapsed time since this spawn, which
             // OnPause uses to compute the remaining delay.
             tmpTimer = 0;
@@ -578,6 +579,7 @@ public class O_Creator : MonoBehaviour, IEventListener {
         }
         while (remainBugCount > 0) {
             yield return new WaitForSeconds(timer);
+            timer = 0;
             tmpTimer = 0;
             CreateBlockActual();
             yield return new WaitForSeconds(SettingVar.BLOCK_TERM);

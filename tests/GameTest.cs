@@ -291,7 +291,7 @@ public abstract class GameTest : IDisposable
         enemy.transform.GetChild(1).gameObject.AddComponent<LineRenderer>();
         enemy.AddComponent<SpriteRenderer>();
         enemy.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.2f);
-        enemy.AddComponent<Rigidbody2D>();
+        enemy.AddComponent<Rigidbody2D>().drag = 5f;
         enemy.AddComponent<O_Enemy>();
 
         GameObject blood = Prefab("Blood");

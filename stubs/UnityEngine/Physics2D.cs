@@ -88,6 +88,8 @@ namespace UnityEngine
     {
         const float mass = 1f;
         public Vector2 velocity;
+        // Linear drag as set on a prefab's body: it slows the body each fixed step.
+        public float drag;
 
         public void AddForce(Vector2 force)
         {
@@ -114,6 +116,7 @@ namespace UnityEngine
                 {
                     if (c is Rigidbody2D body)
                     {
+                        body.velocity *= 1f / (1f + body.drag * dt);
                         body.transform.position += (Vector3)(body.velocity * dt);
                     }
                     else if (c is Collider2D col && col.enabled)
