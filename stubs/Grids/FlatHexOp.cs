@@ -2,7 +2,6 @@
 // Each shape collects its cells; EndShape makes a grid holding exactly those cells.
 using System;
 using System.Collections.Generic;
-using System.Dynamic;
 
 namespace Gamelogic.Grids
 {
@@ -74,14 +73,11 @@ namespace Gamelogic.Grids
             return Columns(0, 1, x => 0, x => 1);
         }
 
-        /// <summary>
-        /// FlatHexGrid lives in the scripts' assembly, which references this one, so it cannot be
-        /// named here: the result converts to the grid type the caller asks for (FlatHexGrid), built
-        /// with its (width, height, isInside, offset) constructor on the shape's storage block.
-        /// </summary>
-        public dynamic EndShape()
+        public FlatHexGrid<TCell> EndShape()
         {
-            return new GridMaker(points);
+            IntRect storage = IntRect.Around(points);
+            return new FlatHexGrid<TCell>(storage.dimensions.X, storage.dimensions.Y, points.Contains,
+                new FlatHexPoint(storage.offset.X, storage.offset.Y));
         }
 
         // Adds columns x0 .. x0 + count - 1; column x holds rows first(x) .. first(x) + length(x) - 1.
@@ -96,26 +92,6 @@ namespace Gamelogic.Grids
                 }
             }
             return this;
-        }
-
-        private class GridMaker : DynamicObject
-        {
-            private readonly HashSet<FlatHexPoint> points;
-
-            public GridMaker(HashSet<FlatHexPoint> points)
-            {
-                this.points = points;
-            }
-
-            public override bool TryConvert(ConvertBinder binder, out object result)
-            {
-                IntRect storage = IntRect.Around(points);
-                var offset = new FlatHexPoint(storage.offset.X, storage.offset.Y);
-                Func<FlatHexPoint, bool> isInside = points.Contains;
-                result = Activator.CreateInstance(binder.Type,
-                    storage.dimensions.X, storage.dimensions.Y, isInside, offset);
-                return true;
-            }
         }
     }
 }
