@@ -66,7 +66,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         yield return new WaitForSeconds(0.3f);
 
         logoPanel.SetActive(true);
-        // diffLogoPanel runs only once the logo has fully faded in, after the banner has finished
+        // RequestSceneChange runs only once the logo has fully faded in, after the banner has finished
         // hiding.
         logoPanelImage.DOFade(1, 0.5f).OnComplete(RequestSceneChange);
     }
