@@ -544,6 +544,8 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         M_GameManager.Instance.isTutorial = false;
         setsObject.GetComponent<O_Sets>().isTutorial = false;
 
+        Time.timeScale = 1;
+        DOTween.timeScale = 1;
         logoPanel.SetActive(true);
         logoPanelImage.DOFade(1, 0.5f).OnComplete(() =>
         {

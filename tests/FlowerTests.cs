@@ -287,6 +287,13 @@ public class FlowerTests : StagePlayTest
         LineRenderer drawn = line.GetComponent<LineRenderer>();
         Assert.Equal((Vector2)Cell(4, 1).transform.position, (Vector2)drawn.GetPosition(0));
         Assert.Equal((Vector2)Cell(1, 1).transform.position, (Vector2)drawn.GetPosition(1));
+
+        // A moved line can be selected again: the selection reads the line's first cell, and
+        // a stale one throws (NoScriptErrors below).
+        Ui.ClickFlowerMove();
+        Tap(1, 6);
+        Tap(4, 6);
+        Tap(2, 6);
         NoScriptErrors();
     }
 

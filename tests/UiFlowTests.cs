@@ -147,11 +147,15 @@ public class UiFlowTests : GameTest
     public void Job07_TutorialSkipAndHowTo()
     {
         StartTutorial();
+        Tap();
+        Engine.Run(2f);
+        Tap(); // an edit step: time stands still
         Ui.ClickTutorialSkip();
         Assert.False(SavedUser().isFirst);
         Engine.Run(1f);
         Assert.False(M_GameManager.Instance.isTutorial);
         Assert.Equal("关卡 1", Text("WaveText"));
+        Assert.Equal(1f, Time.timeScale);
         Assert.True(UiObject("pauseButton").activeSelf);
 
         Ui.ClickHowTo();

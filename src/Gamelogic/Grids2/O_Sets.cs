@@ -1115,6 +1115,8 @@ namespace Gamelogic.Grids2
 							RenewGridWhite(point, flowerObject.GetComponent<O_Flower>().lv);
 							M_EventManager.Instance.PostNotification(EVENT_TYPE.ACTIVE_GRID, this, false);
 							nowMoveFlower = flowerObject.GetComponent<O_Flower>();
+							nowMoveFlower.flowerGrid = point;
+							nowMoveFlower.grid = point;
 							for (int i = tmpGridPointList.Count - 1; i >= 0; --i)
 							{
 								// Reverse order keeps RemoveAt indexes valid. point was already
