@@ -291,10 +291,9 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         }
         #endregion
 
-        // The time scale goes back to 1, so a wave that ended sped up or paused does not carry it
-        // into the clear banner or the next wave.
-        Time.timeScale = 1;
-        DOTween.timeScale = 1;
+        // Fast speed ends and the time scale goes back to 1, so a wave that ended sped up or
+        // paused does not carry it into the clear banner or the next wave.
+        ClickFastCancel();
 
         possiblePanel.SetActive(false);
 

@@ -11,12 +11,22 @@ public class O_Bullet : MonoBehaviour, IEventListener
     public Vector3 launchPos;
     public int lv;
 
-    void Start()
+    // Awake, not Start: the body must be at hand before OnEnable registers the listeners.
+    void Awake()
     {
-        // The listener is registered in Start, which runs only once per object. If a disabled
-        // bullet is re-enabled, its listeners are not registered again.
-        InitEventListener();
         ballRigidbody = GetComponent<Rigidbody2D>();
+    }
+
+    // A pooled bullet is handed out again after a hit or an exit removed its listeners, so they
+    // are registered each time it is enabled.
+    void OnEnable()
+    {
+        InitEventListener();
+    }
+
+    void OnDisable()
+    {
+        RemoneEventListener();
     }
 
     void InitEventListener()

@@ -611,6 +611,7 @@ public class O_Creator : MonoBehaviour, IEventListener {
     private void InitBossBug(Vector2 createPos, int tmpHp, float tmpSpeed) {
         GameObject tmpBlock = Instantiate(bugPrefab[DecideBug()], createPos, Quaternion.identity, bugParnet.transform);
         O_Enemy block = tmpBlock.GetComponentInChildren<O_Enemy>();
+        block.Init();
         block.SetDestination(characterPos.position);
         block.SetCount(tmpHp);
         block.speed = tmpSpeed;

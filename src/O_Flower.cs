@@ -453,8 +453,10 @@ public class O_Flower : MonoBehaviour, IEventListener
                     cannonObject.transform.up = dir;
                     Rigidbody2D rigidbody = bullet.GetComponent<Rigidbody2D>();
                     bullet.transform.up = targetBug.transform.position - cannonObject.transform.position;
-                    // Fast mode scales the launch force by FAST_SPEED, so bullets keep pace with
-                    // the sped-up game.
+                    // A pooled bullet keeps the velocity of its last flight, so it is cleared
+                    // before the force, as in O_Bullet.OnFastSpeed. Fast mode scales the launch
+                    // force by FAST_SPEED, so bullets keep pace with the sped-up game.
+                    rigidbody.velocity = Vector2.zero;
                     if (M_GameManager.Instance.isFast)
                     {
                         rigidbody.AddForce(bullet.transform.up * SettingVar.BALL_VELOCITY * SettingVar.FAST_SPEED);

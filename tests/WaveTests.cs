@@ -1,5 +1,6 @@
 // Tests for playing a wave (job 12): ClickStartGame sets O_Creator spawning, bugs walk to the
 // hill, flowers fire, and the last kill clears the wave.
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GoogleMobileAds.Api;
@@ -9,6 +10,8 @@ using Xunit;
 public class WaveTests : StagePlayTest
 {
     static int ActiveBugs(Transform parent) => parent.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+
+    static IEnumerable<Transform> Bullets => GameObject.Find("O_BulletFast").transform.Cast<Transform>();
 
     int LiveBugs => ActiveBugs(Creator.bugPool.transform) + ActiveBugs(GameObject.Find("O_BugParent").transform);
 
@@ -35,6 +38,23 @@ public class WaveTests : StagePlayTest
         Ui.ClickStartGame();
         Engine.Step();
         Assert.Equal(SettingVar.BUG_COME_ONCE, LiveBugs);
+
+        // A bullet the pool hands out again leaves at the launch speed and holds while paused.
+        HashSet<Transform> flown = new HashSet<Transform>();
+        Transform again = null;
+        for (float t = 0; again == null && t < 10f; t += 1f / 60f)
+        {
+            List<Transform> idle = Bullets.Where(b => !b.gameObject.activeSelf).ToList();
+            Engine.Step();
+            again = idle.FirstOrDefault(b => flown.Contains(b) && b.gameObject.activeSelf);
+            flown.UnionWith(Bullets.Where(b => b.gameObject.activeSelf));
+        }
+        Assert.Equal(SettingVar.BALL_VELOCITY * Time.fixedDeltaTime, again.GetComponent<Rigidbody2D>().velocity.magnitude, 0.05);
+        Ui.ClickPause();
+        Vector3 held = again.position;
+        Engine.Run(0.3f);
+        Assert.Equal(held, again.position);
+        Ui.ClickPause();
 
         RunUntilCleared(30f);
         Assert.Equal("关卡 2", Text("WaveText"));
@@ -68,7 +88,17 @@ public class WaveTests : StagePlayTest
         Engine.Run(1.5f);
         Assert.Equal(4, LiveBugs);
 
+        // Bosses hold while paused; fast speed ends with the wave.
+        Transform boss = GameObject.Find("O_BugParent").GetComponentInChildren<O_Enemy>().transform;
+        Ui.ClickPause();
+        Vector3 held = boss.position;
+        Engine.Run(1f);
+        Assert.Equal(held, boss.position);
+        Ui.ClickPause();
+        Ui.ClickFast();
+
         RunUntilCleared(20f);
+        Assert.False(M_GameManager.Instance.isFast);
         Assert.Equal("关卡 11", Text("WaveText"));
         Assert.Equal(0, LiveBugs);
         Assert.Equal(4, GameObject.Find("O_BugParent").transform.childCount);

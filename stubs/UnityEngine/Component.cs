@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour: access to the owning
-// object, the enabled flag, the engine messages called by name, and coroutines.
+// object, the enabled flag, the engine messages called by name (OnEnable and OnDisable as the
+// object becomes active or inactive), and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -89,19 +90,28 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
+        bool live;
 
         public bool enabled { get; set; } = true;
 
         /// <summary>Whether this behaviour gets Start and updates now.</summary>
         internal bool Running => !destroyed && enabled && awoken && gameObject.Live;
 
-        /// <summary>Awake once the object is first live; coroutines end when it stops being live.</summary>
+        /// <summary>
+        /// Awake once the object is first live, then OnEnable each time it becomes live and OnDisable
+        /// each time it stops; coroutines end when it stops being live.
+        /// </summary>
         internal void Refresh(bool objectLive)
         {
             if (objectLive && !awoken)
             {
                 awoken = true;
                 SendMessageNow("Awake");
+            }
+            if (objectLive != live)
+            {
+                live = objectLive;
+                SendMessageNow(live ? "OnEnable" : "OnDisable");
             }
             if (!objectLive && this is MonoBehaviour mb)
             {
