@@ -288,8 +288,18 @@ public class FlowerTests : StagePlayTest
         Assert.Equal((Vector2)Cell(4, 1).transform.position, (Vector2)drawn.GetPosition(0));
         Assert.Equal((Vector2)Cell(1, 1).transform.position, (Vector2)drawn.GetPosition(1));
 
+        // During a move, a tap on a cell with no flower that is not settable (the mother's)
+        // cancels the move; the line stays.
+        Ui.ClickFlowerMove();
+        Assert.True(Cell(1, 6).IsSettable);
+        Tap(3, 4);
+        Assert.False(Cell(1, 6).IsSettable);
+        Assert.Equal(CANNON_KIND.LINE, Cell(1, 1).cannonType);
+        NoScriptErrors();
+
         // A moved line can be selected again: the selection reads the line's first cell, and
         // a stale one throws (NoScriptErrors below).
+        Tap(2, 1);
         Ui.ClickFlowerMove();
         Tap(1, 6);
         Tap(4, 6);

@@ -1144,7 +1144,7 @@ namespace Gamelogic.Grids2
 							FlowerObjectAndGrid tmp = new FlowerObjectAndGrid(this.flowerObject[point].gameObject, point, SettingVar.FIRST_FLOWER_HP);
 							M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_GAUGE, this, tmp);
 						}
-						else if (flowerObject == this.flowerObject[point].gameObject)
+						else if (this.flowerObject.ContainsKey(point) && flowerObject == this.flowerObject[point].gameObject)
                         {
                             FlowerObjectLayerSelect(this.flowerObject[point].gameObject);
                         }
