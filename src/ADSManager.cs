@@ -62,7 +62,7 @@ public class ADSManager : MonoBehaviour
         SupersonicEvents.onVideoEndEvent += VideoEndEvent;
 
 
-        Supersonic.Agent.initRewardedVideo(SuperSonicAndroid, uniqueUserId);
+        Supersonic.Agent.initRewardedVideo(Application.platform == RuntimePlatform.IPhonePlayer ? SuperSonicIOS : SuperSonicAndroid, uniqueUserId);
     }
 
     void OnApplicationPause(bool isPaused)
@@ -79,28 +79,30 @@ public class ADSManager : MonoBehaviour
     #region RewardVideoEvent....
     public void ShowRewardVideo()
     {
-        M_SoundManager.Instance.BGM.Stop();
         if (Supersonic.Agent.isRewardedVideoAvailable())
         {
+            M_SoundManager.Instance.BGM.Stop();
             Supersonic.Agent.showRewardedVideo();
         }
         else
         {
-            Supersonic.Agent.initRewardedVideo(SuperSonicAndroid, uniqueUserId);
+            // A video loads in the background, so this show finds none yet: the music plays on,
+            // and the player can ask again once one is there.
+            Supersonic.Agent.initRewardedVideo(Application.platform == RuntimePlatform.IPhonePlayer ? SuperSonicIOS : SuperSonicAndroid, uniqueUserId);
             Supersonic.Agent.showRewardedVideo();
         }
     }
 
     void RewardedVideoAdRewardedEvent(SupersonicPlacement placement)
     {
-        if (M_DataManager.Instance.dbUser.isBGMMute == false)
-            M_SoundManager.Instance.BGM.Play();
-
         M_UIManager.Instance.Reward();
     }
 
+    // Every shown video ends here, rewarded or closed early, so the music comes back here.
     void RewardedVideoAdClosedEvent()
     {
+        if (M_DataManager.Instance.dbUser.isBGMMute == false)
+            M_SoundManager.Instance.BGM.Play();
     }
 
     void RewardedVideoInitSuccessEvent()

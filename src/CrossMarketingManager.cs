@@ -74,6 +74,7 @@ public class CrossMarketingManager : MonoBehaviour
             StartCoroutine(GetTexture(json.GetString("game_img")));
             MarketURL = json.GetString("game_android_url");
         }
+        www.Dispose();
 
 
     }

@@ -318,10 +318,11 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     public void ClickChangeCannon(int cannonKind)
     {
 
-        // Time.timeScale is reset before the scene changes, so a paused or fast-forwarded scale
-        // does not carry over into the next scene.
+        // Time.timeScale and DOTween's timeScale are reset before the scene changes, so a paused or
+        // fast-forwarded scale does not carry over into the next scene.
         M_GameManager.Instance.nowCannon = (EnumList.CANNON_KIND)cannonKind;
         Time.timeScale = 1f;
+        DG.Tweening.DOTween.timeScale = 1;
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CHANGE_SCENE, this, 0);
         Debug.Log("UIManager ClickChangeCannon");
     }

@@ -66,6 +66,12 @@ public class PanelTests : GameTest
         Ui.ClickBack();
         Assert.Equal(1f, Time.timeScale);
         Assert.False(M_GameManager.Instance.isPause);
+
+        // A scene change from fast speed leaves neither time scale fast.
+        Ui.ClickFast();
+        Ui.ClickChangeCannon((int)CANNON_KIND.FAST);
+        Assert.Equal((1f, 1f), (Time.timeScale, DOTween.timeScale));
+        Engine.Run(0.5f);
         NoScriptErrors();
     }
 

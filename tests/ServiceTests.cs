@@ -78,6 +78,20 @@ public class ServiceTests : GameTest
         Engine.Run(0.5f);
         Assert.Equal(1, Engine.LoadedScene);
         Assert.NotSame(before, M_UIManager.Instance);
+
+        // With no video loaded yet nothing is shown and the music plays on; a video closed early
+        // gives no reward, and the music comes back.
+        Supersonic.Reset();
+        Post(EVENT_TYPE.UPDATE_SEEN_ADS, false);
+        Ads.ShowRewardVideo();
+        Assert.Equal(0, Supersonic.Agent.ShowCount);
+        Assert.True(Sound.BGM.isPlaying);
+        Engine.Step();
+        Supersonic.Agent.ClosedEarly = true;
+        Ads.ShowRewardVideo();
+        Assert.Equal(1, Supersonic.Agent.ShowCount);
+        Assert.False(User.isSeenAds);
+        Assert.True(Sound.BGM.isPlaying);
         NoScriptErrors();
     }
 

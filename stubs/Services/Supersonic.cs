@@ -1,7 +1,9 @@
-// Stand-in for the Supersonic rewarded-video SDK: the agent is ready once initialized, and
-// showing a video raises opened, start, end, rewarded and closed in turn.
+// Stand-in for the Supersonic rewarded-video SDK: a video loads in the background, so the agent is
+// ready from the frame after it is initialized; showing a video raises opened, start, end, rewarded
+// and closed in turn, or only opened, start and closed when the user closes it early.
 // Supersonic.Agent.ShowCount records how many videos were shown.
 using System;
+using UnityEngine;
 
 public class Supersonic
 {
@@ -15,6 +17,9 @@ public class SupersonicAgent
     public int ShowCount { get; private set; }
     public bool Paused { get; private set; }
 
+    // Set by a test: the user closes each video before its end, so no reward is given.
+    public bool ClosedEarly { get; set; }
+
     private bool available;
 
     public void start()
@@ -23,6 +28,12 @@ public class SupersonicAgent
 
     public void initRewardedVideo(string appKey, string userId)
     {
+        Engine.Updated += Loaded;
+    }
+
+    void Loaded()
+    {
+        Engine.Updated -= Loaded;
         available = true;
         SupersonicEvents.RaiseInitSuccess();
     }
@@ -37,7 +48,7 @@ public class SupersonicAgent
         if (available)
         {
             ShowCount++;
-            SupersonicEvents.RaiseVideoWatched(new SupersonicPlacement());
+            SupersonicEvents.RaiseVideoShown(new SupersonicPlacement(), !ClosedEarly);
         }
     }
 
@@ -82,12 +93,15 @@ public static class SupersonicEvents
         onVideoAvailabilityChangedEvent?.Invoke(true);
     }
 
-    internal static void RaiseVideoWatched(SupersonicPlacement placement)
+    internal static void RaiseVideoShown(SupersonicPlacement placement, bool watched)
     {
         onRewardedVideoAdOpenedEvent?.Invoke();
         onVideoStartEvent?.Invoke();
-        onVideoEndEvent?.Invoke();
-        onRewardedVideoAdRewardedEvent?.Invoke(placement);
+        if (watched)
+        {
+            onVideoEndEvent?.Invoke();
+            onRewardedVideoAdRewardedEvent?.Invoke(placement);
+        }
         onRewardedVideoAdClosedEvent?.Invoke();
     }
 }
