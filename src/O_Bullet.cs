@@ -66,12 +66,18 @@ public class O_Bullet : MonoBehaviour, IEventListener
         }
         else if (!param)
         {
-            ballRigidbody.AddForce(transform.up * SettingVar.BALL_VELOCITY);
+            // Resumes at the speed of the current mode, as O_Flower launches.
+            ballRigidbody.AddForce(transform.up * SettingVar.BALL_VELOCITY * (M_GameManager.Instance.isFast ? SettingVar.FAST_SPEED : 1f));
         }
     }
 
     void OnFastSpeed(bool param)
     {
+        // A paused bullet stays still; OnPause(false) gives it the speed of the mode then.
+        if (M_GameManager.Instance.isPause)
+        {
+            return;
+        }
         if (param)
         {
             // Velocity is cleared before the force is applied; otherwise the new force would add

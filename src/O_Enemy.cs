@@ -829,8 +829,8 @@ public class O_Enemy : MonoBehaviour, IEventListener {
 
     /// <summary>
     /// Stops movement, pauses this transform's tweens and shakes for stunTime. Movement comes back
-    /// only from the shake's OnComplete. Stun times above 1.1 use the smaller shake strength, and
-    /// every caller here passes 0.5.
+    /// only from the shake's OnComplete, and not once the game is over. Stun times above 1.1 use
+    /// the smaller shake strength, and every caller here passes 0.5.
     /// </summary>
     private void Damage(GameObject tmp, float stunTime)
     {
@@ -845,7 +845,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             tmp.transform.DOShakePosition(stunTime, 0.01f, 10, 90.0f, false)
                 .OnComplete(() =>
                 {
-                    isSetDestination = true;
+                    isSetDestination = M_GameManager.Instance.gameState != EnumList.GAME_STATE.OVER;
                 });
         }
         else
@@ -853,14 +853,15 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             tmp.transform.DOShakePosition(stunTime, 0.05f, 10, 90.0f, false)
                 .OnComplete(() =>
                 {
-                    isSetDestination = true;
+                    isSetDestination = M_GameManager.Instance.gameState != EnumList.GAME_STATE.OVER;
                 });
         }
     }
 
     /// <summary>
     /// Poison tick loop. The first tick comes after timer seconds, then one every poisonDelay
-    /// seconds. Each tick costs one count and briefly stops movement while the shake runs.
+    /// seconds until the game is over. Each tick costs one count and briefly stops movement while
+    /// the shake runs.
     /// </summary>
     public IEnumerator Poison()
     {
@@ -868,9 +869,10 @@ public class O_Enemy : MonoBehaviour, IEventListener {
         poisonSprite.enabled = true;
 
         // SetUpdate(true) makes the pulse run independently of Time.timeScale. It loops without
-        // end until it is paused.
+        // end until it is paused, and the pulse of an earlier start is killed first.
+        poisonSprite.transform.DOKill();
         poisonSprite.transform.DOScale(0.7f, 1.3f).SetLoops(-1, LoopType.Yoyo).SetUpdate(true);
-        while (true)
+        while (M_GameManager.Instance.gameState != EnumList.GAME_STATE.OVER)
             {
                 M_SoundManager.Instance.bugHit.Play();
 
@@ -899,7 +901,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
                 transform.gameObject.transform.DOShakePosition(0.2f, 0.05f, 10, 90.0f, false)
                 .OnComplete(() =>
                     {
-                        isSetDestination = true;
+                        isSetDestination = M_GameManager.Instance.gameState != EnumList.GAME_STATE.OVER;
                     });
 
                 tmpTimer = 0.0f;

@@ -662,8 +662,8 @@ public class O_Flower : MonoBehaviour, IEventListener
     {
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.HIT_FLOWER_ACTIVE_GAUSE, this, gameObject);
 
-        // The current sprite is restored when the shake ends. DOPause stops an earlier shake, so
-        // its restore never runs and tmpSprite keeps the pre-damage look.
+        // The current sprite is restored when the shake ends. HitFlower ignores hits for 0.6
+        // seconds, longer than the shake, so an earlier shake has restored it by the next call.
         Sprite tmpSprite = bottomSprite.sprite;
         bottomSprite.sprite = damageSprite;
         gameObject.transform.DOPause();

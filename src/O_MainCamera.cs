@@ -36,7 +36,7 @@ public class O_MainCamera : MonoBehaviour, IEventListener
     /// </summary>
     private void OnShakeCamera()
     {
-        thisCamera.DOPause();
+        thisCamera.DOKill();
         transform.position = firstCameraPosition;
         // SetUpdate(true) runs the shake on unscaled time, so it still plays when timeScale is 0.
         thisCamera.DOShakePosition(0.05f, 0.1f, 10, 90, true).SetUpdate(true);

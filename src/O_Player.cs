@@ -63,7 +63,7 @@ public class O_Player : MonoBehaviour, IEventListener {
 
     /// <summary>
     /// Only turns a cannon on and never hides the others, so a second INIT_CANNON can leave two
-    /// cannons showing. LAZER and STUN fall to the default case and show nothing.
+    /// cannons showing.
     /// </summary>
     private void OnInitCannon() {
         EnumList.CANNON_KIND _nowCannon = M_GameManager.Instance.nowCannon;
@@ -72,6 +72,8 @@ public class O_Player : MonoBehaviour, IEventListener {
             case EnumList.CANNON_KIND.BACK: cannonBack.SetActive(true); break;
             case EnumList.CANNON_KIND.POISON: cannonPoison.SetActive(true); break;
             case EnumList.CANNON_KIND.SPLASH: cannonSplash.SetActive(true); break;
+            case EnumList.CANNON_KIND.LAZER: cannonLazer.SetActive(true); break;
+            case EnumList.CANNON_KIND.STUN: cannonStun.SetActive(true); break;
             default: break;
         }
     }

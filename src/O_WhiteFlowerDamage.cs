@@ -72,6 +72,7 @@ public class O_WhiteFlowerDamage : MonoBehaviour, IEventListener
         else
         {
             damageCor = StartCoroutine(DamageCor());
+            isDoing = true;
         }
     }
 
@@ -129,6 +130,7 @@ public class O_WhiteFlowerDamage : MonoBehaviour, IEventListener
     public IEnumerator DamageCor()
     {
         yield return new WaitForSeconds(timer);
+        timer = 0.0f;
 
         while (bugList.Count > 0)
         {

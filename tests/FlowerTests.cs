@@ -379,6 +379,26 @@ public class FlowerTests : StagePlayTest
         NoScriptErrors();
     }
 
+    // Job 14 rule: a pause and resume soon after a line is placed leaves one damage loop, so a slow
+    // bug that comes late in the resumed wait wears the line down once a second, not twice.
+    [Fact]
+    public void Job14_LineResumedFromAPauseTakesOneHitASecond()
+    {
+        StartStage();
+        Ui.ClickPickFlower((int)CANNON_KIND.LINE);
+        Tap(2, 6);
+        Tap(4, 6);
+        Ui.ClickBack();
+        Ui.ClickPause();
+        Ui.ClickPause();
+        O_Flower line = Assert.Single(Flowers);
+        Engine.Run(0.7f);
+        SendBug(0f, Cell(3, 6).transform.position.y).SetSpeed(0.1f);
+        Engine.Run(1.15f);
+        Assert.Equal(2, line.hp);
+        NoScriptErrors();
+    }
+
     // Job 14: any flower at 0 HP leaves its cell and its gauge (the non-line branch).
     [Fact]
     public void Job14_FlowerHitAtLastHpIsRemoved()

@@ -3,6 +3,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using DG.Tweening;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
@@ -39,7 +41,8 @@ public class WaveTests : StagePlayTest
         Engine.Step();
         Assert.Equal(SettingVar.BUG_COME_ONCE, LiveBugs);
 
-        // A bullet the pool hands out again leaves at the launch speed and holds while paused.
+        // A bullet the pool hands out again leaves at the launch speed and holds while paused, even
+        // when fast speed is turned on then.
         HashSet<Transform> flown = new HashSet<Transform>();
         Transform again = null;
         for (float t = 0; again == null && t < 10f; t += 1f / 60f)
@@ -52,9 +55,15 @@ public class WaveTests : StagePlayTest
         Assert.Equal(SettingVar.BALL_VELOCITY * Time.fixedDeltaTime, again.GetComponent<Rigidbody2D>().velocity.magnitude, 0.05);
         Ui.ClickPause();
         Vector3 held = again.position;
+        Ui.ClickFast();
         Engine.Run(0.3f);
         Assert.Equal(held, again.position);
+        // Resumed in fast mode, it flies at the fast launch speed.
         Ui.ClickPause();
+        Engine.Step();
+        Engine.Step();
+        Assert.Equal(SettingVar.BALL_VELOCITY * SettingVar.FAST_SPEED * Time.fixedDeltaTime, again.GetComponent<Rigidbody2D>().velocity.magnitude, 0.05);
+        Ui.ClickFastCancel();
 
         RunUntilCleared(30f);
         Assert.Equal("关卡 2", Text("WaveText"));
@@ -75,6 +84,36 @@ public class WaveTests : StagePlayTest
         Engine.Run(2f);
         Assert.False(Panel("waveClearPanel").activeSelf);
         Assert.Equal(0, InterstitialAd.ShowCount);
+        NoScriptErrors();
+    }
+
+    // Jobs 13 and 15: a poisoned bug keeps one pulse on its mark through pauses; once the game is
+    // over, neither a hit bug's stun nor a poisoned bug's ticks set it walking again.
+    [Fact]
+    public void Job13_HitAndPoisonedBugsStandStillAfterGameOver()
+    {
+        StartStage(new DBData { flowerList = { Saved(CANNON_KIND.POISON, 0, 0) } });
+        GameObject flower = Flowers.Single().gameObject;
+        O_Enemy hit = SendBug(-1.5f, 6f, count: 5);
+        O_Enemy poisoned = SendBug(1.5f, 6f, count: 9);
+        poisoned.PoisonHit(flower);
+        for (int i = 0; i < 2; i++)
+        {
+            Engine.Run(2.1f);
+            Ui.ClickPause();
+            Ui.ClickPause();
+        }
+        Engine.Run(1f);
+
+        // The game ends before the resumed poison's next tick is due.
+        hit.AggroAttack(flower);
+        Post(EVENT_TYPE.GAME_OVER);
+        Engine.Run(0.6f);
+        Vector3[] held = { hit.transform.position, poisoned.transform.position };
+        Engine.Run(1f);
+        Assert.Equal(held, new[] { hit.transform.position, poisoned.transform.position });
+        MethodInfo tweensOf = typeof(Tweener).GetMethod("Of", BindingFlags.NonPublic | BindingFlags.Static);
+        Assert.Single((IEnumerable<Tweener>)tweensOf.Invoke(null, new object[] { poisoned.transform.GetChild(0) }));
         NoScriptErrors();
     }
 

@@ -14,7 +14,9 @@ namespace NorvelixLibrary.EnumList
         LINE,
         EMPTY,
         MOTHER,
-        NORMAL
+        NORMAL,
+        LAZER,
+        STUN
     }
 
     public enum GAME_STATE

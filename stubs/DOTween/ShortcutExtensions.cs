@@ -1,6 +1,6 @@
 // Stand-in for the tween library's shortcut extension methods (DG.Tweening): the DO... calls the
 // game's scripts make on transforms, UI graphics, sprites, line renderers and cameras, and
-// DOPause/DOPlay on a target's tweens.
+// DOPause/DOPlay/DOKill on a target's tweens.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -160,6 +160,15 @@ namespace DG.Tweening
             foreach (Tweener tween in Tweener.Of(target))
             {
                 tween.paused = false;
+            }
+        }
+
+        // Drops the target's tweens without completing them.
+        public static void DOKill(this Component target)
+        {
+            foreach (Tweener tween in Tweener.Of(target))
+            {
+                tween.killed = true;
             }
         }
 

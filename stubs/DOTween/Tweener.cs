@@ -24,7 +24,7 @@ namespace DG.Tweening
         bool yoyo;
         int stepsDone;
         float elapsed;
-        bool killed;
+        internal bool killed;
         Action onComplete;
         Action onStepComplete;
 
