@@ -23,7 +23,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
             {
                 M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.START_GAME, this, null);
                             Time.timeScale = 1f;
-                            DG.Tweening.DOTween.timeScale = 1;
+                            DOTween.timeScale = 1;
                             Debug.Log("UIManager GameStart");
                             AdsMgr.getInstance().showExtraAd("GameStart");
             }
@@ -44,7 +44,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
                 motherSelectPanel.SetActive(false);
                 M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.START_GAME, this, null);
                             Time.timeScale = 1f;
-                            DG.Tweening.DOTween.timeScale = 1;
+                            DOTween.timeScale = 1;
                             Debug.Log("UIManager GamePause");
                             AdsMgr.getInstance().showExtraAd("GamePause");
             }
@@ -67,7 +67,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
             AllGauseActiveControl(false);
             Time.timeScale = 1f;
-            DG.Tweening.DOTween.timeScale = 1;
+            DOTween.timeScale = 1;
             flowerSelectPanel.SetActive(false);
             motherSelectPanel.SetActive(false);
 
@@ -89,7 +89,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     {
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.FAST_SPEED, this, true);//m_EM에 FAST_SPEED공표
         Time.timeScale = SettingVar.FAST_SPEED;
-        DG.Tweening.DOTween.timeScale = SettingVar.FAST_SPEED;
+        DOTween.timeScale = SettingVar.FAST_SPEED;
         Debug.Log("UIManager ClickFast");
         AdsMgr.getInstance().showExtraAd("ClickFast");
     }
@@ -97,7 +97,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     {
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.FAST_SPEED, this, false);
         Time.timeScale = 1f;
-        DG.Tweening.DOTween.timeScale = 1;
+        DOTween.timeScale = 1;
         Debug.Log("UIManager ClickFastCancel");
         AdsMgr.getInstance().showExtraAd("FastCancel");
     }
@@ -168,12 +168,12 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     }
     /// <summary>
     /// Gives the sell refund and rolls back the creation price of that kind. Must run before the
-    /// flower is destroyed, since it reads tmp.lv and tmp.kind.
+    /// flower is destroyed, since it reads flower.lv and flower.kind.
     /// </summary>
-    private void SellGainWater(O_Flower tmp)
+    private void SellGainWater(O_Flower flower)
     {
         water += 50;
-        for (int i = 0; i < tmp.lv; i++)
+        for (int i = 0; i < flower.lv; i++)
         {
             water += SettingVar.FLOWER_UPGRADE_WATER[0, i];
         }
@@ -181,19 +181,19 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         waterText.text = water.ToString();
         // flowerCreateCount is indexed by the numeric value of the kind, so each kind needs a slot
         // in the count, price and text arrays.
-        flowerCreateCount[((int)tmp.kind)]--;
+        flowerCreateCount[(int)flower.kind]--;
         // When the last flower of a kind is sold, the creation price resets to the base of 50.
-        if (flowerCreateCount[((int)tmp.kind)] == 0)
+        if (flowerCreateCount[(int)flower.kind] == 0)
         {
-            flowerUpgradeWater[((int)tmp.kind)] = 50;
+            flowerUpgradeWater[(int)flower.kind] = 50;
         }
-        else if (flowerCreateCount[((int)tmp.kind)] != 0)
+        else if (flowerCreateCount[(int)flower.kind] != 0)
         {
             // Otherwise the price drops by CREATE_FLOWER_RISE_WATER times the count left; e.g.
             // with rise 10 and 2 still placed, it drops by 20.
-            flowerUpgradeWater[((int)tmp.kind)] -= SettingVar.CREATE_FLOWER_RISE_WATER * flowerCreateCount[((int)tmp.kind)];
+            flowerUpgradeWater[(int)flower.kind] -= SettingVar.CREATE_FLOWER_RISE_WATER * flowerCreateCount[(int)flower.kind];
         }
-        flowerUpgradeWaterText[((int)tmp.kind)].text = flowerUpgradeWater[((int)tmp.kind)].ToString();
+        flowerUpgradeWaterText[(int)flower.kind].text = flowerUpgradeWater[(int)flower.kind].ToString();
         // Spending 0 water only refreshes the state that depends on the water total, such as which
         // create buttons are affordable.
         SpendWaterSendCreate(0);
@@ -253,8 +253,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
             if (value == 3)
             {
-                // 5 is passed here in place of the kind value used for other flowers.
-                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.UPDATE_IS_COMPLETE_FLOWER, this, 5);
+                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.UPDATE_IS_COMPLETE_FLOWER, this, (int)EnumList.CANNON_KIND.LINE);
             }
         }
     }
@@ -322,7 +321,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         // fast-forwarded scale does not carry over into the next scene.
         M_GameManager.Instance.nowCannon = (EnumList.CANNON_KIND)cannonKind;
         Time.timeScale = 1f;
-        DG.Tweening.DOTween.timeScale = 1;
+        DOTween.timeScale = 1;
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CHANGE_SCENE, this, 0);
         Debug.Log("UIManager ClickChangeCannon");
     }
@@ -332,7 +331,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         PossibleClick();
         // All six create buttons shrink back to 0.7 scale. SetUpdate(true) makes the tweens ignore
         // timeScale, so they still play while the game is paused.
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < flowerCreateButton.Length; i++)
         {
             flowerCreateButton[i].transform.DOPause();
             flowerCreateButton[i].transform.DOScale(0.7f, 0.2f).SetUpdate(true);
@@ -393,7 +392,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     }
     private void OnCreateFlowerSendUI()//UI정리,primaryData
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < flowerCreateButton.Length; i++)
         {
             flowerCreateButton[i].transform.DOPause();
             flowerCreateButton[i].transform.DOScale(0.7f, 0.2f).SetUpdate(true);
@@ -470,15 +469,15 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     {
         if (isActive)
         {
-            foreach (KeyValuePair<GameObject, GameObject> temp in flower_ObjectGauge)
+            foreach (KeyValuePair<GameObject, GameObject> flowerGauge in flower_ObjectGauge)
             {
-                GameObject tempObject = temp.Value;
-                tempObject.transform.GetChild(0).GetComponent<Image>().DOPause();
-                tempObject.transform.GetChild(1).GetComponent<Image>().DOPause();
-                tempObject.transform.GetChild(2).GetComponent<Image>().DOPause();
-                tempObject.transform.GetChild(0).GetComponent<Image>().DOFade(1.0f, 0.2f).SetUpdate(true);
-                tempObject.transform.GetChild(1).GetComponent<Image>().DOFade(1f, 0.2f).SetUpdate(true);
-                tempObject.transform.GetChild(2).GetComponent<Image>().DOFade(1f, 0.2f).SetUpdate(true);
+                GameObject gauge = flowerGauge.Value;
+                gauge.transform.GetChild(0).GetComponent<Image>().DOPause();
+                gauge.transform.GetChild(1).GetComponent<Image>().DOPause();
+                gauge.transform.GetChild(2).GetComponent<Image>().DOPause();
+                gauge.transform.GetChild(0).GetComponent<Image>().DOFade(1.0f, 0.2f).SetUpdate(true);
+                gauge.transform.GetChild(1).GetComponent<Image>().DOFade(1f, 0.2f).SetUpdate(true);
+                gauge.transform.GetChild(2).GetComponent<Image>().DOFade(1f, 0.2f).SetUpdate(true);
             }
             // The mother gauge may not exist, so it is null-checked; flower gauges come from the
             // dictionary and are not checked.
@@ -494,15 +493,15 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         }
         else if (isActive == false)
         {
-            foreach (KeyValuePair<GameObject, GameObject> temp in flower_ObjectGauge)
+            foreach (KeyValuePair<GameObject, GameObject> flowerGauge in flower_ObjectGauge)
             {
-                GameObject tempObject = temp.Value;
-                tempObject.transform.GetChild(0).GetComponent<Image>().DOPause();
-                tempObject.transform.GetChild(1).GetComponent<Image>().DOPause();
-                tempObject.transform.GetChild(2).GetComponent<Image>().DOPause();
-                tempObject.transform.GetChild(0).GetComponent<Image>().DOFade(0f, 0.2f).SetUpdate(true);
-                tempObject.transform.GetChild(1).GetComponent<Image>().DOFade(0f, 0.2f).SetUpdate(true);
-                tempObject.transform.GetChild(2).GetComponent<Image>().DOFade(0f, 0.2f).SetUpdate(true);
+                GameObject gauge = flowerGauge.Value;
+                gauge.transform.GetChild(0).GetComponent<Image>().DOPause();
+                gauge.transform.GetChild(1).GetComponent<Image>().DOPause();
+                gauge.transform.GetChild(2).GetComponent<Image>().DOPause();
+                gauge.transform.GetChild(0).GetComponent<Image>().DOFade(0f, 0.2f).SetUpdate(true);
+                gauge.transform.GetChild(1).GetComponent<Image>().DOFade(0f, 0.2f).SetUpdate(true);
+                gauge.transform.GetChild(2).GetComponent<Image>().DOFade(0f, 0.2f).SetUpdate(true);
             }
             if (motherGauge != null)
             {

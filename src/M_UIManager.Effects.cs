@@ -76,9 +76,9 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     /// reverses it and deactivates the panel only after the last 0.2 s move, so the slide-out stays
     /// visible.
     /// </summary>
-    public IEnumerator inAppInit(bool tmp)
+    public IEnumerator inAppEffect(bool isActive)
     {
-        if (tmp == true)
+        if (isActive == true)
         {
             isInApp = true;
 
@@ -203,7 +203,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         OnSoundControlUi();
     }
 
-    public IEnumerator waveClearCount()
+    public IEnumerator waveClearEffect()
     {
         WaveClearActiveControl(true, 0.3f);
         fastButton.SetActive(false);
@@ -222,9 +222,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
         // wave % 10 == 0 shows an interstitial every tenth wave, e.g. waves 10 and 20 but not 15,
         // unless the user bought no-ads.
-        int wave_Result = wave % 10;
-
-        if (wave_Result == 0)
+        if (wave % 10 == 0)
         {
             if (M_DataManager.Instance.dbUser.isBuyNoAds == false)
             {
@@ -233,28 +231,28 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         }
     }
 
-    public IEnumerator OnDelayGameOver()
+    public IEnumerator gameOverEffect()
     {
         gameOverPanel.SetActive(true);
         ClickFastCancel();
 
         // LINE cannons fade a LineRenderer plus two child sprites; other kinds fade their own
-        // sprite and first child, so a LINE gauge needs at least two children.
-        foreach (KeyValuePair<GameObject, GameObject> i in flower_ObjectGauge)
+        // sprite and first child, so a LINE flower needs at least two children.
+        foreach (KeyValuePair<GameObject, GameObject> flowerGauge in flower_ObjectGauge)
         {
-            GameObject gauge = i.Key;
+            GameObject flower = flowerGauge.Key;
 
-            if (gauge.GetComponent<O_Flower>().kind != EnumList.CANNON_KIND.LINE)
+            if (flower.GetComponent<O_Flower>().kind != EnumList.CANNON_KIND.LINE)
             {
-                gauge.GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
-                (gauge.transform.GetChild(0)).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
             }
-            else if (gauge.GetComponent<O_Flower>().kind == EnumList.CANNON_KIND.LINE)
+            else if (flower.GetComponent<O_Flower>().kind == EnumList.CANNON_KIND.LINE)
             {
-                gauge.GetComponent<LineRenderer>().DOColor(new DG.Tweening.Color2(Color.white, Color.white),
-                    new DG.Tweening.Color2(Color.black, Color.black), SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
-                (gauge.transform.GetChild(0)).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
-                (gauge.transform.GetChild(1)).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.GetComponent<LineRenderer>().DOColor(new Color2(Color.white, Color.white),
+                    new Color2(Color.black, Color.black), SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.transform.GetChild(1).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
             }
         }
         

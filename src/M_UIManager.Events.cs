@@ -325,31 +325,28 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     /// </summary>
     void WaveClearActiveControl(bool isActive, float time)
     {
-        Image image = waveClearImage;
-        Text text = waveClearText;
-
         if (isActive)
         {
             waveClearPanel.SetActive(true);
 
-            image.DOFade(1f, time)
+            waveClearImage.DOFade(1f, time)
             .SetUpdate(true);
 
-            text.DOFade(1f, time)
+            waveClearText.DOFade(1f, time)
                 .SetUpdate(true);
         }
         else
         {
             // Only the image fade hides the panel on completion. The text fade ends at the same
             // time because both use the same duration.
-            image.DOFade(0, time)
+            waveClearImage.DOFade(0, time)
             .SetUpdate(true)
             .OnComplete(() =>
             {
                 waveClearPanel.SetActive(false);
             });
 
-            text.DOFade(0, time)
+            waveClearText.DOFade(0, time)
                 .SetUpdate(true);
         }
     }
@@ -362,13 +359,10 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     {
         waveClearPanel.SetActive(false);
 
-        Image image1 = waveClearImage;
-        Text text1 = waveClearText;
-
-        image1.DOFade(0, 0)
+        waveClearImage.DOFade(0, 0)
         .SetUpdate(true);
 
-        text1.DOFade(0, 0)
+        waveClearText.DOFade(0, 0)
             .SetUpdate(true);
     }
 
@@ -890,7 +884,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         // The bar's X scale is hp as a fraction of FIRST_FLOWER_HP. For example, if
         // FIRST_FLOWER_HP were 3, then hp 2 gives a scale of 1/3*2 ≈ 0.67. A duration of 0 applies
         // it at once.
-        newGauge.transform.GetChild(1).gameObject.GetComponent<Transform>().transform.DOScaleX(1f / SettingVar.FIRST_FLOWER_HP * param.hp, 0);
+        newGauge.transform.GetChild(1).DOScaleX(1f / SettingVar.FIRST_FLOWER_HP * param.hp, 0);
 
         // Kinds other than LINE ask for the first-time guide. LINE flowers never trigger one from
         // here.
@@ -981,10 +975,9 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
     private void OnDamageGauge(GameObject param)
     {
-        Transform gauge =
-            flower_ObjectGauge[param].transform.GetChild(1).gameObject.GetComponent<Transform>();
+        Transform gauge = flower_ObjectGauge[param].transform.GetChild(1);
 
-        gauge.transform.DOScaleX(1f / SettingVar.FIRST_FLOWER_HP * param.GetComponent<O_Flower>().hp, 0);
+        gauge.DOScaleX(1f / SettingVar.FIRST_FLOWER_HP * param.GetComponent<O_Flower>().hp, 0);
 
         if (param.GetComponent<O_Flower>().kind != EnumList.CANNON_KIND.LINE &&
             param.GetComponent<O_Flower>().hp < SettingVar.FIRST_FLOWER_HP)
@@ -1014,32 +1007,32 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         // when hp is 1 or less.
         if (M_GameManager.Instance.isTutorial)
         {
-            gauge.gameObject.GetComponent<Image>().sprite = flowerGaugeColor[5];
-            gauge.gameObject.GetComponent<Image>().color = Color.red;
+            gauge.GetComponent<Image>().sprite = flowerGaugeColor[5];
+            gauge.GetComponent<Image>().color = Color.red;
 
             if (param.GetComponent<O_Flower>().hp == SettingVar.FIRST_FLOWER_HP)
             {
-                gauge.gameObject.GetComponent<Image>().sprite =
+                gauge.GetComponent<Image>().sprite =
                     flowerGaugeColor[(int)param.GetComponent<O_Flower>().kind];
 
-                gauge.gameObject.GetComponent<Image>().color = Color.white;
+                gauge.GetComponent<Image>().color = Color.white;
             }
         }
         else
         {
             if (param.GetComponent<O_Flower>().hp <= 1)
             {
-                gauge.gameObject.GetComponent<Image>().sprite =
+                gauge.GetComponent<Image>().sprite =
                     flowerGaugeColor[5];
 
-                gauge.gameObject.GetComponent<Image>().color = Color.red;
+                gauge.GetComponent<Image>().color = Color.red;
             }
             else if (param.GetComponent<O_Flower>().hp > 1)
             {
-                gauge.gameObject.GetComponent<Image>().sprite =
+                gauge.GetComponent<Image>().sprite =
                     flowerGaugeColor[(int)param.GetComponent<O_Flower>().kind];
 
-                gauge.gameObject.GetComponent<Image>().color = Color.white;
+                gauge.GetComponent<Image>().color = Color.white;
             }
         }
     }
@@ -1056,15 +1049,14 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
             flower.GetComponent<O_Flower>().hp = SettingVar.FIRST_FLOWER_HP;
 
-            Transform gauge =
-                flower_ObjectGauge[flower].transform.GetChild(1).gameObject.GetComponent<Transform>();
+            Transform gauge = flower_ObjectGauge[flower].transform.GetChild(1);
 
-            gauge.transform.DOScaleX(1, 0);
+            gauge.DOScaleX(1, 0);
 
-            gauge.gameObject.GetComponent<Image>().sprite =
+            gauge.GetComponent<Image>().sprite =
                 flowerGaugeColor[(int)flower.GetComponent<O_Flower>().kind];
 
-            gauge.gameObject.GetComponent<Image>().color = Color.white;
+            gauge.GetComponent<Image>().color = Color.white;
         }
     }
     #endregion

@@ -115,23 +115,23 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
         // Runs over an empty dictionary, because flower_ObjectGauge was cleared above, so none of
         // these colour tweens start here.
-        foreach (KeyValuePair<GameObject, GameObject> a in flower_ObjectGauge)
+        foreach (KeyValuePair<GameObject, GameObject> flowerGauge in flower_ObjectGauge)
         {
-            GameObject key = a.Key;
+            GameObject flower = flowerGauge.Key;
 
-            if (key.GetComponent<O_Flower>().kind != CANNON_KIND.LINE)
+            if (flower.GetComponent<O_Flower>().kind != CANNON_KIND.LINE)
             {
-                key.GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
                 // This tween lacks SetUpdate(true), so unlike the others it follows
                 // Time.timeScale.
-                key.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.white, SettingVar.GAME_OVER_STOP_DELAY);
+                flower.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.white, SettingVar.GAME_OVER_STOP_DELAY);
             }
-            else if (key.GetComponent<O_Flower>().kind == CANNON_KIND.LINE)
+            else if (flower.GetComponent<O_Flower>().kind == CANNON_KIND.LINE)
             {
 
-                key.GetComponent<LineRenderer>().DOColor(new Color2(Color.black, Color.black), new Color2(Color.white, Color.white), SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
-                key.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.white, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
-                key.transform.GetChild(1).GetComponent<SpriteRenderer>().DOColor(Color.white, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.GetComponent<LineRenderer>().DOColor(new Color2(Color.black, Color.black), new Color2(Color.white, Color.white), SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.white, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.transform.GetChild(1).GetComponent<SpriteRenderer>().DOColor(Color.white, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
             }
         }
 
@@ -185,7 +185,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     }
 
 
-    IEnumerator WaveClearCoroutine()//WaveClear
+    IEnumerator WaveClearCoroutine()
     {
         WaveClearActiveControl(true, 0.3f);
         fastButton.SetActive(false);
@@ -208,31 +208,31 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         }
     }
 
-    IEnumerator GameOverCoroutine()//GameOver
+    IEnumerator GameOverCoroutine()
     {
         // Fast mode is cancelled before the pause is posted, so the game-over sequence runs at
         // normal speed.
         gameOverPanel.SetActive(true);
         ClickFastCancel();
-        foreach (KeyValuePair<GameObject, GameObject> a in flower_ObjectGauge)
+        foreach (KeyValuePair<GameObject, GameObject> flowerGauge in flower_ObjectGauge)
         {
-            GameObject key = a.Key;
+            GameObject flower = flowerGauge.Key;
 
-            if (key.GetComponent<O_Flower>().kind != CANNON_KIND.LINE)
+            if (flower.GetComponent<O_Flower>().kind != CANNON_KIND.LINE)
             {
 
                 // All game-over tweens use SetUpdate(true) because the PAUSE posted below may stop
                 // scaled time. The tweens and the realtime waits still have to run while paused.
-                key.GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
-                key.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
             }
-            else if (key.GetComponent<O_Flower>().kind == CANNON_KIND.LINE)
+            else if (flower.GetComponent<O_Flower>().kind == CANNON_KIND.LINE)
             {
                 // Line-type flowers are drawn by a LineRenderer plus two end sprites, so they need
                 // a Color2 tween and two child sprites instead of a single sprite.
-                key.GetComponent<LineRenderer>().DOColor(new Color2(Color.white, Color.white), new Color2(Color.black, Color.black), SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
-                key.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
-                key.transform.GetChild(1).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.GetComponent<LineRenderer>().DOColor(new Color2(Color.white, Color.white), new Color2(Color.black, Color.black), SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.transform.GetChild(0).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
+                flower.transform.GetChild(1).GetComponent<SpriteRenderer>().DOColor(Color.black, SettingVar.GAME_OVER_STOP_DELAY).SetUpdate(true);
             }
         }
         AllGauseActiveControl(false);
@@ -261,7 +261,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     }
 
     #region TUTORIAL
-    IEnumerator TutorialCoroutine()//TUTORIAL
+    IEnumerator TutorialCoroutine()
     {
         tutorialIndex = 1;
         tmpTutorialIndex = 1;

@@ -16,7 +16,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         {
             GameObject tmp = flower.Key;
             
-            flower_ObjectGauge[tmp].transform.GetChild(1).gameObject.GetComponent<Transform>().transform.DOScaleX((1f / SettingVar.FIRST_FLOWER_HP) * tmp.GetComponent<O_Flower>().hp , 0f);
+            flower_ObjectGauge[tmp].transform.GetChild(1).DOScaleX((1f / SettingVar.FIRST_FLOWER_HP) * tmp.GetComponent<O_Flower>().hp , 0f);
             flower_ObjectGauge[tmp].transform.GetChild(2).gameObject.GetComponent<Image>().sprite = lvSprite[tmp.GetComponent<O_Flower>().lv];
         }
 
@@ -50,27 +50,27 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     private void OnRenewWhiteGaugePosition(GameObject param)
     {
         
-        O_Flower tmp = param.GetComponent<O_Flower>();
+        O_Flower flower = param.GetComponent<O_Flower>();
 
         
         
         
-        if (tmp.isWidth)
+        if (flower.isWidth)
         {
-            flower_ObjectGauge[param].transform.position = Camera.main.WorldToScreenPoint(new Vector3((setsObject.GetComponent<O_Sets>().GridToGameObject(tmp.whiteFlowerEndGrid[0]).transform.position.x +
-                                                                                                       setsObject.GetComponent<O_Sets>().GridToGameObject(tmp.whiteFlowerEndGrid[1]).transform.position.x) * 0.5f,
-                (setsObject.GetComponent<O_Sets>().GridToGameObject(tmp.whiteFlowerEndGrid[0]).transform.position.y +
-                 setsObject.GetComponent<O_Sets>().GridToGameObject(tmp.whiteFlowerEndGrid[1]).transform.position.y) * 0.5f,0));
+            flower_ObjectGauge[param].transform.position = Camera.main.WorldToScreenPoint(new Vector3((setsObject.GetComponent<O_Sets>().GridToGameObject(flower.whiteFlowerEndGrid[0]).transform.position.x +
+                                                                                                       setsObject.GetComponent<O_Sets>().GridToGameObject(flower.whiteFlowerEndGrid[1]).transform.position.x) * 0.5f,
+                (setsObject.GetComponent<O_Sets>().GridToGameObject(flower.whiteFlowerEndGrid[0]).transform.position.y +
+                 setsObject.GetComponent<O_Sets>().GridToGameObject(flower.whiteFlowerEndGrid[1]).transform.position.y) * 0.5f,0));
         }
         else
         {
-            if (tmp.whiteFlowerEndGrid[0].Y > tmp.whiteFlowerEndGrid[1].Y)
+            if (flower.whiteFlowerEndGrid[0].Y > flower.whiteFlowerEndGrid[1].Y)
             {
-                flower_ObjectGauge[param].transform.position = Camera.main.WorldToScreenPoint(setsObject.GetComponent<O_Sets>().GridToGameObject(tmp.whiteFlowerEndGrid[1]).transform.position);
+                flower_ObjectGauge[param].transform.position = Camera.main.WorldToScreenPoint(setsObject.GetComponent<O_Sets>().GridToGameObject(flower.whiteFlowerEndGrid[1]).transform.position);
             }
             else
             {
-                flower_ObjectGauge[param].transform.position = Camera.main.WorldToScreenPoint(setsObject.GetComponent<O_Sets>().GridToGameObject(tmp.whiteFlowerEndGrid[0]).transform.position);
+                flower_ObjectGauge[param].transform.position = Camera.main.WorldToScreenPoint(setsObject.GetComponent<O_Sets>().GridToGameObject(flower.whiteFlowerEndGrid[0]).transform.position);
 
             }
         }
@@ -85,18 +85,18 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         }
         param.GetComponent<O_Flower>().isDestroy = true;
 
-        Sprite tmp;
+        Sprite damageSprite;
         
         if (Random.Range(0,2) == 0)
         {
-            tmp = flowerBottomDamageSprite1[param.GetComponent<O_Flower>().lv];
+            damageSprite = flowerBottomDamageSprite1[param.GetComponent<O_Flower>().lv];
         }
         else
         {
-            tmp = flowerBottomDamageSprite2[param.GetComponent<O_Flower>().lv];
+            damageSprite = flowerBottomDamageSprite2[param.GetComponent<O_Flower>().lv];
         }
         
-        param.GetComponent<O_Flower>().DieFlower(tmp);
+        param.GetComponent<O_Flower>().DieFlower(damageSprite);
         Destroy(flower_ObjectGauge[param]);
         param.transform.DOPause();
 
@@ -373,11 +373,9 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
             flowerHealButton.interactable = true;
         }
 
-        O_Flower tmp = param.GetComponent<O_Flower>();
-
         flowerSelectPanel.SetActive(true);
         motherSelectPanel.SetActive(false);
-        setsObject.GetComponent<O_Sets>().SelectGridAlphaControl(tmp.grid);
+        setsObject.GetComponent<O_Sets>().SelectGridAlphaControl(nowSelectFlower.grid);
     }
 
     private void OnSelectMother()
@@ -398,13 +396,12 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         motherGauge.transform.GetChild(0).GetComponent<Image>().raycastTarget = false;
         motherGauge.transform.GetChild(1).GetComponent<Image>().raycastTarget = false;
         motherGauge.transform.GetChild(2).gameObject.SetActive(false);
-        motherGauge.transform.GetChild(1).gameObject.GetComponent<Transform>().transform
-            .DOScaleX((1f / SettingVar.FIRST_MOTHER_HP) * motherHp, 0f);
+        motherGauge.transform.GetChild(1).DOScaleX((1f / SettingVar.FIRST_MOTHER_HP) * motherHp, 0f);
     }
 
     private void OnChangeMotherGauge(bool isHeal)
     {
-        Transform tmpTransfrom = motherGauge.transform.GetChild(1).gameObject.GetComponent<Transform>();
+        Transform gauge = motherGauge.transform.GetChild(1);
 
         if (!isHeal)
         {
@@ -417,14 +414,14 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
 
             if (motherHp >= 0)
             {
-                tmpTransfrom.transform.DOScaleX((1f / SettingVar.FIRST_MOTHER_HP) * motherHp, 0f);
+                gauge.DOScaleX((1f / SettingVar.FIRST_MOTHER_HP) * motherHp, 0f);
             }
         }
         else
         {
             motherHp++;
             M_SoundManager.Instance.flowerHeal.Play();
-            tmpTransfrom.transform.DOScaleX((1f / SettingVar.FIRST_MOTHER_HP) * motherHp, 0f);
+            gauge.DOScaleX((1f / SettingVar.FIRST_MOTHER_HP) * motherHp, 0f);
         }
     }
 
@@ -588,15 +585,15 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     }
     
 
-    public void ClickInApp(bool tmp)
+    public void ClickInApp(bool isActive)
     {
         M_SoundManager.Instance.click.Play();
-        StartCoroutine(ControlInAppPanelCoroutine(tmp));
+        StartCoroutine(ControlInAppPanelCoroutine(isActive));
         Debug.Log("UIManager ClickInApp");
         MyGameSDK.AdsMgr.getInstance().showExtraAd("ClickInApp");  // 전면 광고 호출
     }
 
-    public IEnumerator InApp(bool tmp)
+    public IEnumerator InApp(bool isActive)
     {
         yield return new WaitForEndOfFrame();
 

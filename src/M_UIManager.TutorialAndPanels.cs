@@ -306,7 +306,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     /// The first clear only shows the halfway message. The second clear tears down the tutorial
     /// state and switches the game out of tutorial mode.
     /// </summary>
-    IEnumerator WaveClear()
+    IEnumerator TutorialClear()
     {
         if (!isAllTutorialComplete)
         {
@@ -358,9 +358,9 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
     /// them back and hides the panel. The panel is disabled only after the last 0.2 s tween has had
     /// time to finish.
     /// </summary>
-    IEnumerator ControlInAppPanelCoroutine(bool tmp)
+    IEnumerator ControlInAppPanelCoroutine(bool isActive)
     {
-        if (tmp)
+        if (isActive)
         {
             isInApp = true;
             inAppPanel.SetActive(true);

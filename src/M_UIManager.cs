@@ -299,7 +299,7 @@ public partial class M_UIManager : MonoBehaviour, IEventListener
         flowerCreateButton[5] = GameObject.Find("LineFlowerCreateButton").GetComponent<Image>();
         //fow loop 범위에서 create button들의 부모를 반환 후 그들의 부모의 button컴포넌트를 반환
         for (int i = 0; i < flowerCreateButton.Length; i++)
-            flowerCreateParentButton[i] = flowerCreateButton[i].gameObject.transform.parent.parent.gameObject.GetComponent<Button>();
+            flowerCreateParentButton[i] = flowerCreateButton[i].transform.parent.parent.GetComponent<Button>();
         //fow loop 범위에서 buttun들의 자손 중 텍스트인 오브젝트들을 반환
         flowerUpgradeWaterText[0] = GameObject.Find("CreateFastWaterText").GetComponent<Text>();
         flowerUpgradeWaterText[1] = GameObject.Find("CreateBackWaterText").GetComponent<Text>();
