@@ -127,7 +127,7 @@ namespace Gamelogic.Grids2
 					OnSellFlower((O_Flower)param);
 					break;
 				case EVENT_TYPE.CLICK_GRID:
-					OnClcikGrid((GridPoint2)param);
+					OnClickGrid((GridPoint2)param);
 					break;
 				case EVENT_TYPE.PICK_FLOWER:
 					OnPickFlower((CANNON_KIND)param);
@@ -183,11 +183,11 @@ namespace Gamelogic.Grids2
 			Reset();
 			grid[new GridPoint2(3, 4)].SetState(false);
 			grid[new GridPoint2(3,4)].SetType(CANNON_KIND.MOTHER, gridMotherSprite);
-			grid[new GridPoint2(3, 4)].gameObject.GetComponent<SpriteRenderer>().color = Color.black;
+			grid[new GridPoint2(3, 4)].GetComponent<SpriteRenderer>().color = Color.black;
 			ResetSettable(false);
 
 
-			gridEventTrigger = gameObject.GetComponent<GridEventTrigger>();
+			gridEventTrigger = GetComponent<GridEventTrigger>();
 			GridAlphaControl(false);
 		}
 		#endregion
@@ -224,7 +224,7 @@ namespace Gamelogic.Grids2
 
 						Sprite tmpSprite;
 						// One of the two bottom-sprite variants at the saved level. The last
-						// argument false presumably marks a load rather than a paid upgrade.
+						// argument false keeps the saved level instead of adding one.
 						if (Random.Range(0, 2) == 0)
 							tmpSprite = flowerBottomSprite1[myLv];
 						else
@@ -262,7 +262,7 @@ namespace Gamelogic.Grids2
 						flowerObject[firstWhiteFlower].whiteFlowerEndGrid.Add(value.whiteFlowerEndGrid[0]);
 
 						O_SetCell tmpGrid = grid[value.whiteFlowerEndGrid[1]];
-						O_Flower tmpFlower = flowerObject[firstWhiteFlower].GetComponent<O_Flower>();
+						O_Flower tmpFlower = flowerObject[firstWhiteFlower];
 
 						// flowerRange counts the covered cells: 1 for the first end, one for each
 						// cell between, and one for the second end. For example, ends at Y=2 and
@@ -278,7 +278,7 @@ namespace Gamelogic.Grids2
 							{
 								for (int i = value.whiteFlowerEndGrid[1].Y + 1; i < firstWhiteFlower.Y; ++i)
 								{
-									grid[new GridPoint2(value.whiteFlowerEndGrid[1].X, i)].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+									grid[new GridPoint2(value.whiteFlowerEndGrid[1].X, i)].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 									grid[new GridPoint2(value.whiteFlowerEndGrid[1].X, i)].SetState(false);
 									flowerObject.Add(new GridPoint2(value.whiteFlowerEndGrid[1].X, i), flowerObject[firstWhiteFlower]);
 									tmpFlower.whiteFlowerGrid.Add(new GridPoint2(value.whiteFlowerEndGrid[1].X, i));
@@ -289,7 +289,7 @@ namespace Gamelogic.Grids2
 							{
 								for (int i = firstWhiteFlower.Y + 1; i < value.whiteFlowerEndGrid[1].Y; ++i)
 								{
-									grid[new GridPoint2(value.whiteFlowerEndGrid[1].X, i)].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+									grid[new GridPoint2(value.whiteFlowerEndGrid[1].X, i)].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 									grid[new GridPoint2(value.whiteFlowerEndGrid[1].X, i)].SetState(false);
 									flowerObject.Add(new GridPoint2(value.whiteFlowerEndGrid[1].X, i), flowerObject[firstWhiteFlower]);
 									tmpFlower.whiteFlowerGrid.Add(new GridPoint2(value.whiteFlowerEndGrid[1].X, i));
@@ -304,7 +304,7 @@ namespace Gamelogic.Grids2
 							{
 								for (int i = value.whiteFlowerEndGrid[1].X + 1; i < firstWhiteFlower.X; ++i)
 								{
-									grid[new GridPoint2(i, value.whiteFlowerEndGrid[1].Y)].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+									grid[new GridPoint2(i, value.whiteFlowerEndGrid[1].Y)].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 									grid[new GridPoint2(i, value.whiteFlowerEndGrid[1].Y)].SetState(false);
 									flowerObject.Add(new GridPoint2(i, value.whiteFlowerEndGrid[1].Y), flowerObject[firstWhiteFlower]);
 									tmpFlower.whiteFlowerGrid.Add(new GridPoint2(i, value.whiteFlowerEndGrid[1].Y));
@@ -315,7 +315,7 @@ namespace Gamelogic.Grids2
 							{
 								for (int i = firstWhiteFlower.X + 1; i < value.whiteFlowerEndGrid[1].X; ++i)
 								{
-									grid[new GridPoint2(i, value.whiteFlowerEndGrid[1].Y)].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+									grid[new GridPoint2(i, value.whiteFlowerEndGrid[1].Y)].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 									grid[new GridPoint2(i, value.whiteFlowerEndGrid[1].Y)].SetState(false);
 									flowerObject.Add(new GridPoint2(i, value.whiteFlowerEndGrid[1].Y), flowerObject[firstWhiteFlower]);
 									tmpFlower.whiteFlowerGrid.Add(new GridPoint2(i, value.whiteFlowerEndGrid[1].Y));
@@ -338,7 +338,7 @@ namespace Gamelogic.Grids2
 
 						M_EventManager.Instance.PostNotification(EVENT_TYPE.LOAD_WHITE_FLOWER_SECOND, this, GridMap.GridToWorld(value.whiteFlowerEndGrid[1]));
 						tmpGrid.SetState(false);
-						tmpGrid.SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+						tmpGrid.SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 						ResetSettable(false);
 						M_EventManager.Instance.PostNotification(EVENT_TYPE.ACTIVE_GRID, this, false);
 						nowMoveFlower = flowerObject[value.whiteFlowerEndGrid[1]];
@@ -391,7 +391,7 @@ namespace Gamelogic.Grids2
 		{
 			clickState = ClickState.WHITE_FLOWER_UPGRADE;
 			ResetSettable(false);
-			int tmpLevel = SettingVar.CANNON_LINE_LEVEL[tmp.lv + 1] + 1 - tmp.flowerRange;
+			int extendCount = SettingVar.CANNON_LINE_LEVEL[tmp.lv + 1] + 1 - tmp.flowerRange;
 			if (tmp.isWidth)
 			{
 				GridPoint2 minGrid;
@@ -410,7 +410,7 @@ namespace Gamelogic.Grids2
 				}
 				// Stops at the grid edge or at the first occupied cell, so the extension never
 				// jumps over another flower.
-				for (int i = 1; i <= tmpLevel; ++i)
+				for (int i = 1; i <= extendCount; ++i)
 				{
 					if (maxGrid.X + i >= SettingVar.GRID_WIDTH)
 						break;
@@ -420,7 +420,7 @@ namespace Gamelogic.Grids2
 					cell.SetState(true);
 					cell.SetType(cell.cannonType, gridActiveSprite);
 				}
-				for (int i = 1; i <= tmpLevel; ++i)
+				for (int i = 1; i <= extendCount; ++i)
 				{
 					if (minGrid.X - i < 0)
 						break;
@@ -445,7 +445,7 @@ namespace Gamelogic.Grids2
 					minGrid = tmp.whiteFlowerEndGrid[0];
 					maxGrid = tmp.whiteFlowerEndGrid[1];
 				}
-				for (int i = 1; i <= tmpLevel; ++i)
+				for (int i = 1; i <= extendCount; ++i)
 				{
 					if (maxGrid.Y + i >= SettingVar.GRID_HEIGHT)
 						break;
@@ -455,7 +455,7 @@ namespace Gamelogic.Grids2
 					cell.SetState(true);
 					cell.SetType(cell.cannonType, gridActiveSprite);
 				}
-				for (int i = 1; i <= tmpLevel; ++i)
+				for (int i = 1; i <= extendCount; ++i)
 				{
 					if (minGrid.Y - i < 0)
 						break;
@@ -496,7 +496,7 @@ namespace Gamelogic.Grids2
 		/// </summary>
 		void OnUpgradeFlower()
 		{
-			O_Flower tmpFlower = flowerObject[nowSelectFlower].GetComponent<O_Flower>();
+			O_Flower tmpFlower = flowerObject[nowSelectFlower];
 			Sprite tmpSprite;
 			int tmpLv = tmpFlower.lv + 1;
 			if (Random.Range(0, 2) == 0)
@@ -531,7 +531,7 @@ namespace Gamelogic.Grids2
 		}
 		void OnHealFlower()
 		{
-			O_Flower tmpFlower = flowerObject[nowSelectFlower].GetComponent<O_Flower>();
+			O_Flower tmpFlower = flowerObject[nowSelectFlower];
 			tmpFlower.HealFlower();
 
 			ClickActiveGrid(true);
@@ -546,7 +546,7 @@ namespace Gamelogic.Grids2
 			O_SetCell cell = grid[point];
 			GameObject tmpFlowerObject = flowerObject[point].gameObject;
 			nowSelectFlower = point;
-			M_EventManager.Instance.PostNotification(NorvelixLibrary.EnumList.EVENT_TYPE.SELECT_FLOWER, this, tmpFlowerObject);
+			M_EventManager.Instance.PostNotification(EVENT_TYPE.SELECT_FLOWER, this, tmpFlowerObject);
 			pickFlower = cell.cannonType;
 			FlowerObjectLayerInit();
 			FlowerObjectLayerSelect(tmpFlowerObject);
@@ -596,7 +596,7 @@ namespace Gamelogic.Grids2
 		public void TutorialCreateSecondWhite(GridPoint2 point)
 		{
 			O_SetCell tmpGrid = grid[point];
-			O_Flower tmpFlower = flowerObject[firstWhiteFlower].GetComponent<O_Flower>();
+			O_Flower tmpFlower = flowerObject[firstWhiteFlower];
 			isCreateNowWhite = false;
 			M_SoundManager.Instance.flowerCreate.Play();
 			tmpFlower.flowerRange = 1;
@@ -685,26 +685,26 @@ namespace Gamelogic.Grids2
 			O_SetCell tmpGrid = grid[point];
 			GameObject selectWhiteFlower = flowerObject[nowSelectFlower].gameObject;
 			tmpGrid.SetState(false);
-			tmpGrid.SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
-			GridPoint2 minGridPoint;
-			GridPoint2 maxGridPoint;
-			// The end farther from point is kept as maxGridPoint. The nearer end becomes
-			// minGridPoint, is dropped from the end list, and point replaces it.
-			if (Vector2.Distance(grid[point].gameObject.transform.position, grid[selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0]].gameObject.transform.position) > Vector2.Distance(grid[point].gameObject.transform.position, grid[selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1]].gameObject.transform.position))
+			tmpGrid.SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
+			GridPoint2 nearEnd;
+			GridPoint2 farEnd;
+			// The end farther from point is kept as farEnd. The nearer end becomes
+			// nearEnd, is dropped from the end list, and point replaces it.
+			if (Vector2.Distance(grid[point].transform.position, grid[selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0]].transform.position) > Vector2.Distance(grid[point].transform.position, grid[selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1]].transform.position))
 			{
-				minGridPoint = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1];
-				maxGridPoint = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0];
+				nearEnd = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1];
+				farEnd = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0];
 			}
 			else
 			{
-				minGridPoint = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0];
-				maxGridPoint = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1];
+				nearEnd = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0];
+				farEnd = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1];
 			}
 			selectWhiteFlower.transform.position = tmpGrid.transform.position;
-			selectWhiteFlower.transform.GetChild(0).transform.position = tmpGrid.transform.position;
-			selectWhiteFlower.transform.GetChild(1).transform.position = tmpGrid.transform.position;
-			selectWhiteFlower.transform.GetChild(0).transform.rotation = Quaternion.identity;
-			selectWhiteFlower.transform.GetChild(1).transform.rotation = Quaternion.identity;
+			selectWhiteFlower.transform.GetChild(0).position = tmpGrid.transform.position;
+			selectWhiteFlower.transform.GetChild(1).position = tmpGrid.transform.position;
+			selectWhiteFlower.transform.GetChild(0).rotation = Quaternion.identity;
+			selectWhiteFlower.transform.GetChild(1).rotation = Quaternion.identity;
 			selectWhiteFlower.GetComponent<LineRenderer>().SetPosition(0, new Vector3(tmpGrid.transform.position.x, tmpGrid.transform.position.y, 0));
 			selectWhiteFlower.GetComponent<LineRenderer>().SetPosition(1, new Vector3(tmpGrid.transform.position.x, tmpGrid.transform.position.y, 0));
 			selectWhiteFlower.GetComponent<BoxCollider2D>().enabled = false;
@@ -712,69 +712,69 @@ namespace Gamelogic.Grids2
 			M_EventManager.Instance.PostNotification(EVENT_TYPE.SET_MOVE_WHITE_FLOWER_OBJECT, this, selectWhiteFlower);
 
 			// Reads nowMoveFlower, so a LINE flower must have been selected first.
-			O_Flower whiteLine = nowMoveFlower.GetComponent<O_Flower>();
+			O_Flower whiteLine = nowMoveFlower;
 			if (whiteLine.isWidth)
 			{
-				if (point.X > minGridPoint.X)
+				if (point.X > nearEnd.X)
 				{
-					for (int i = minGridPoint.X + 1; i < point.X; ++i)
+					for (int i = nearEnd.X + 1; i < point.X; ++i)
 					{
 						GridPoint2 tmpPoint = new GridPoint2(i, point.Y);
 						whiteLine.whiteFlowerGrid.Add(tmpPoint);
 						flowerObject.Add(tmpPoint, selectWhiteFlower.GetComponent<O_Flower>());
 						grid[tmpPoint].SetState(false);
-						grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+						grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 						whiteLine.flowerRange++;
 					}
 				}
 				else
 				{
-					for (int i = point.X + 1; i < minGridPoint.X; ++i)
+					for (int i = point.X + 1; i < nearEnd.X; ++i)
 					{
 						GridPoint2 tmpPoint = new GridPoint2(i, point.Y);
 						whiteLine.whiteFlowerGrid.Add(tmpPoint);
 						flowerObject.Add(tmpPoint, selectWhiteFlower.GetComponent<O_Flower>());
 						grid[tmpPoint].SetState(false);
-						grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+						grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 						whiteLine.flowerRange++;
 					}
 				}
 			}
 			else
 			{
-				if (point.Y > minGridPoint.Y)
+				if (point.Y > nearEnd.Y)
 				{
-					for (int i = minGridPoint.Y + 1; i < point.Y; ++i)
+					for (int i = nearEnd.Y + 1; i < point.Y; ++i)
 					{
 						GridPoint2 tmpPoint = new GridPoint2(point.X, i);
 						whiteLine.whiteFlowerGrid.Add(tmpPoint);
 						flowerObject.Add(tmpPoint, selectWhiteFlower.GetComponent<O_Flower>());
 						grid[tmpPoint].SetState(false);
-						grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+						grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 						whiteLine.flowerRange++;
 					}
 				}
 				else
 				{
-					for (int i = point.Y + 1; i < minGridPoint.Y; ++i)
+					for (int i = point.Y + 1; i < nearEnd.Y; ++i)
 					{
 						GridPoint2 tmpPoint = new GridPoint2(point.X, i);
 						whiteLine.whiteFlowerGrid.Add(tmpPoint);
 						flowerObject.Add(tmpPoint, selectWhiteFlower.GetComponent<O_Flower>());
 						grid[tmpPoint].SetState(false);
-						grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+						grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 						whiteLine.flowerRange++;
 					}
 				}
 			}
 
 			whiteLine.flowerRange++;
-			whiteLine.whiteFlowerEndGrid.Remove(minGridPoint);
+			whiteLine.whiteFlowerEndGrid.Remove(nearEnd);
 			whiteLine.whiteFlowerGrid.Add(point);
 			whiteLine.whiteFlowerEndGrid.Add(point);
 			flowerObject.Add(point, selectWhiteFlower.GetComponent<O_Flower>());
 
-			M_EventManager.Instance.PostNotification(EVENT_TYPE.UPGRADE_WHITE_FLOWER_SECOND, this, GridMap.GridToWorld(maxGridPoint));
+			M_EventManager.Instance.PostNotification(EVENT_TYPE.UPGRADE_WHITE_FLOWER_SECOND, this, GridMap.GridToWorld(farEnd));
 			ResetSettable(false);
 			ClickActiveGrid(true);
 			M_EventManager.Instance.PostNotification(EVENT_TYPE.ACTIVE_GRID, this, false);
@@ -785,7 +785,7 @@ namespace Gamelogic.Grids2
 
 			GameObject tmpFlowerObject = flowerObject[point].gameObject;
 			nowSelectFlower = point;
-			M_EventManager.Instance.PostNotification(NorvelixLibrary.EnumList.EVENT_TYPE.SELECT_FLOWER, this, tmpFlowerObject);
+			M_EventManager.Instance.PostNotification(EVENT_TYPE.SELECT_FLOWER, this, tmpFlowerObject);
 			pickFlower = tmpGrid.cannonType;
 			FlowerObjectLayerInit();
 			FlowerObjectLayerSelect(tmpFlowerObject);
@@ -794,7 +794,7 @@ namespace Gamelogic.Grids2
 		/// <summary>
 		/// Main click dispatcher, driven by clickState. Tutorial clicks bypass it entirely.
 		/// </summary>
-		void OnClcikGrid(GridPoint2 point)
+		void OnClickGrid(GridPoint2 point)
 		{
 			if (!isTutorial)
 			{
@@ -847,7 +847,7 @@ namespace Gamelogic.Grids2
 				else if (clickState == ClickState.WHITE_FLOWER_END)
 				{
 					O_SetCell tmpGrid = grid[point];
-					O_Flower tmpFlower = flowerObject[firstWhiteFlower].GetComponent<O_Flower>();
+					O_Flower tmpFlower = flowerObject[firstWhiteFlower];
 					// A click on a cell that is not settable cancels the half-built line, as in
 					// CancelWhiteFlower.
 					if (tmpGrid.IsSettable)
@@ -952,7 +952,7 @@ namespace Gamelogic.Grids2
 				else if (clickState == ClickState.MOVE_WHITE_FLOWER_END)
 				{
 					O_SetCell tmpGrid = grid[point];
-					O_Flower tmpFlower = nowMoveFlower.GetComponent<O_Flower>();
+					O_Flower tmpFlower = nowMoveFlower;
 					if (tmpGrid.IsSettable)
 					{
 						tmpFlower.flowerRange = 1;
@@ -1036,7 +1036,7 @@ namespace Gamelogic.Grids2
 					{
 						GameObject tmpFlowerObject = flowerObject[point].gameObject;
 						nowSelectFlower = point;
-						M_EventManager.Instance.PostNotification(NorvelixLibrary.EnumList.EVENT_TYPE.SELECT_FLOWER, this, tmpFlowerObject);
+						M_EventManager.Instance.PostNotification(EVENT_TYPE.SELECT_FLOWER, this, tmpFlowerObject);
 						pickFlower = tmpGrid.cannonType;
 						FlowerObjectLayerInit();
 						FlowerObjectLayerSelect(tmpFlowerObject);
@@ -1045,7 +1045,7 @@ namespace Gamelogic.Grids2
 					}
 					else if (tmpGrid.cannonType == CANNON_KIND.MOTHER)
 					{
-						M_EventManager.Instance.PostNotification(NorvelixLibrary.EnumList.EVENT_TYPE.SELECT_MOTHER, this);
+						M_EventManager.Instance.PostNotification(EVENT_TYPE.SELECT_MOTHER, this);
 						FlowerObjectLayerInit();
 					}
 				}
@@ -1053,17 +1053,15 @@ namespace Gamelogic.Grids2
 				{
 					O_SetCell tmpGrid = grid[point];
 					O_SetCell movingGrid = grid[nowSelectFlower];
-					// This local shadows the flowerObject field, which is reached through
-					// this.flowerObject in this block.
-					GameObject flowerObject = this.flowerObject[nowSelectFlower].gameObject;
+					GameObject movingFlowerObject = flowerObject[nowSelectFlower].gameObject;
 					if (movingGrid.cannonType != CANNON_KIND.LINE)
 					{
 						if (tmpGrid.IsSettable)
 						{
 							// Pops the flower back in at the new cell with a small random offset.
-							flowerObject.transform.localScale = Vector3.zero;
-							flowerObject.transform.DOScale(SettingVar.FIRST_FLOWER_SCALE, 0.1f);
-							flowerObject.transform.position = new Vector3(Random.Range(tmpGrid.transform.position.x - SettingVar.FLOWER_RANDOM_MOVE_RANGE, tmpGrid.transform.position.x + SettingVar.FLOWER_RANDOM_MOVE_RANGE), Random.Range(tmpGrid.transform.position.y - SettingVar.FLOWER_RANDOM_MOVE_RANGE, tmpGrid.transform.position.y + SettingVar.FLOWER_RANDOM_MOVE_RANGE), tmpGrid.transform.position.z);
+							movingFlowerObject.transform.localScale = Vector3.zero;
+							movingFlowerObject.transform.DOScale(SettingVar.FIRST_FLOWER_SCALE, 0.1f);
+							movingFlowerObject.transform.position = new Vector3(Random.Range(tmpGrid.transform.position.x - SettingVar.FLOWER_RANDOM_MOVE_RANGE, tmpGrid.transform.position.x + SettingVar.FLOWER_RANDOM_MOVE_RANGE), Random.Range(tmpGrid.transform.position.y - SettingVar.FLOWER_RANDOM_MOVE_RANGE, tmpGrid.transform.position.y + SettingVar.FLOWER_RANDOM_MOVE_RANGE), tmpGrid.transform.position.z);
 							ClickActiveGrid(true);
 							tmpGrid.SetState(false);
 							tmpGrid.SetType(pickFlower, gridFlowerSprite[(int)pickFlower]);
@@ -1073,14 +1071,14 @@ namespace Gamelogic.Grids2
 							ResetSettable(false);
 							M_EventManager.Instance.PostNotification(EVENT_TYPE.ACTIVE_GRID, this, false);
 
-							this.flowerObject[nowSelectFlower].flowerGrid = point;
+							flowerObject[nowSelectFlower].flowerGrid = point;
 							// Adds the new key before removing the old one, because the flower is
 							// read through the old key in between.
-							this.flowerObject.Add(point, this.flowerObject[nowSelectFlower]);
-							this.flowerObject[point].grid = point;
-							this.flowerObject.Remove(nowSelectFlower);
+							flowerObject.Add(point, flowerObject[nowSelectFlower]);
+							flowerObject[point].grid = point;
+							flowerObject.Remove(nowSelectFlower);
 
-							FlowerObjectAndGrid tmp = new FlowerObjectAndGrid(this.flowerObject[point].gameObject, point, SettingVar.FIRST_FLOWER_HP);
+							FlowerObjectAndGrid tmp = new FlowerObjectAndGrid(flowerObject[point].gameObject, point, SettingVar.FIRST_FLOWER_HP);
 							M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_GAUGE, this, tmp);
 						}
 						else
@@ -1096,7 +1094,7 @@ namespace Gamelogic.Grids2
 							// A LINE move removes the whole old line and starts a new one at
 							// point. The old cells are unmapped in the reverse loop below; the new
 							// first end is added here first.
-							this.flowerObject.Add(point, this.flowerObject[nowSelectFlower]);
+							flowerObject.Add(point, flowerObject[nowSelectFlower]);
 							nowCreateFlower = point;
 							firstWhiteFlower = point;
 							tmpGrid.SetState(false);
@@ -1104,7 +1102,7 @@ namespace Gamelogic.Grids2
 							clickState = ClickState.MOVE_WHITE_FLOWER_END;
 							// The same list object the flower owns, so RemoveAt below empties
 							// whiteFlowerGrid itself.
-							List<GridPoint2> tmpGridPointList = flowerObject.GetComponent<O_Flower>().whiteFlowerGrid;
+							List<GridPoint2> tmpGridPointList = movingFlowerObject.GetComponent<O_Flower>().whiteFlowerGrid;
 							for (int i = tmpGridPointList.Count - 1; i >= 0; --i)
 							{
 								grid[tmpGridPointList[i]].SetState(true);
@@ -1112,9 +1110,9 @@ namespace Gamelogic.Grids2
 							}
 							// Highlights reach using the flower's current level, so the moved line
 							// can span its full length.
-							RenewGridWhite(point, flowerObject.GetComponent<O_Flower>().lv);
+							RenewGridWhite(point, movingFlowerObject.GetComponent<O_Flower>().lv);
 							M_EventManager.Instance.PostNotification(EVENT_TYPE.ACTIVE_GRID, this, false);
-							nowMoveFlower = flowerObject.GetComponent<O_Flower>();
+							nowMoveFlower = movingFlowerObject.GetComponent<O_Flower>();
 							nowMoveFlower.flowerGrid = point;
 							nowMoveFlower.grid = point;
 							for (int i = tmpGridPointList.Count - 1; i >= 0; --i)
@@ -1122,31 +1120,31 @@ namespace Gamelogic.Grids2
 								// Reverse order keeps RemoveAt indexes valid. point was already
 								// added, so it is unmapped here if it was one of the old cells; it
 								// is re-added just after.
-								this.flowerObject.Remove(tmpGridPointList[i]);
+								flowerObject.Remove(tmpGridPointList[i]);
 								tmpGridPointList.RemoveAt(i);
 							}
 							nowMoveFlower.whiteFlowerEndGrid.Clear();
 							nowMoveFlower.whiteFlowerGrid.Add(point);
 							nowMoveFlower.whiteFlowerEndGrid.Add(point);
-							flowerObject.transform.position = tmpGrid.transform.position;
-							flowerObject.transform.GetChild(0).localScale = Vector3.zero;
-							flowerObject.transform.GetChild(0).DOScale(SettingVar.FIRST_FLOWER_SCALE, 0.2f);
-							flowerObject.transform.GetChild(1).localScale = Vector3.zero;
-							flowerObject.transform.GetChild(0).transform.position = tmpGrid.transform.position;
-							flowerObject.transform.GetChild(1).transform.position = tmpGrid.transform.position;
-							flowerObject.transform.GetChild(0).transform.rotation = Quaternion.identity;
-							flowerObject.transform.GetChild(1).transform.rotation = Quaternion.identity;
-							flowerObject.GetComponent<LineRenderer>().SetPosition(0, new Vector3(tmpGrid.transform.position.x, tmpGrid.transform.position.y, 0));
-							flowerObject.GetComponent<LineRenderer>().SetPosition(1, new Vector3(tmpGrid.transform.position.x, tmpGrid.transform.position.y, 0));
-							flowerObject.GetComponent<BoxCollider2D>().enabled = false;
-							flowerObject.GetComponent<EdgeCollider2D>().enabled = false;
-							M_EventManager.Instance.PostNotification(EVENT_TYPE.SET_MOVE_WHITE_FLOWER_OBJECT, this, flowerObject);
-							FlowerObjectAndGrid tmp = new FlowerObjectAndGrid(this.flowerObject[point].gameObject, point, SettingVar.FIRST_FLOWER_HP);
+							movingFlowerObject.transform.position = tmpGrid.transform.position;
+							movingFlowerObject.transform.GetChild(0).localScale = Vector3.zero;
+							movingFlowerObject.transform.GetChild(0).DOScale(SettingVar.FIRST_FLOWER_SCALE, 0.2f);
+							movingFlowerObject.transform.GetChild(1).localScale = Vector3.zero;
+							movingFlowerObject.transform.GetChild(0).position = tmpGrid.transform.position;
+							movingFlowerObject.transform.GetChild(1).position = tmpGrid.transform.position;
+							movingFlowerObject.transform.GetChild(0).rotation = Quaternion.identity;
+							movingFlowerObject.transform.GetChild(1).rotation = Quaternion.identity;
+							movingFlowerObject.GetComponent<LineRenderer>().SetPosition(0, new Vector3(tmpGrid.transform.position.x, tmpGrid.transform.position.y, 0));
+							movingFlowerObject.GetComponent<LineRenderer>().SetPosition(1, new Vector3(tmpGrid.transform.position.x, tmpGrid.transform.position.y, 0));
+							movingFlowerObject.GetComponent<BoxCollider2D>().enabled = false;
+							movingFlowerObject.GetComponent<EdgeCollider2D>().enabled = false;
+							M_EventManager.Instance.PostNotification(EVENT_TYPE.SET_MOVE_WHITE_FLOWER_OBJECT, this, movingFlowerObject);
+							FlowerObjectAndGrid tmp = new FlowerObjectAndGrid(flowerObject[point].gameObject, point, SettingVar.FIRST_FLOWER_HP);
 							M_EventManager.Instance.PostNotification(EVENT_TYPE.CHANGE_GAUGE, this, tmp);
 						}
-						else if (this.flowerObject.ContainsKey(point) && flowerObject == this.flowerObject[point].gameObject)
+						else if (flowerObject.ContainsKey(point) && movingFlowerObject == flowerObject[point].gameObject)
                         {
-                            FlowerObjectLayerSelect(this.flowerObject[point].gameObject);
+                            FlowerObjectLayerSelect(flowerObject[point].gameObject);
                         }
 						else
 						{
@@ -1162,94 +1160,94 @@ namespace Gamelogic.Grids2
 					{
 						GameObject selectWhiteFlower = flowerObject[nowSelectFlower].gameObject;
 						tmpGrid.SetState(false);
-						tmpGrid.SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
-						GridPoint2 minGridPoint;
-						GridPoint2 maxGridPoint;
+						tmpGrid.SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
+						GridPoint2 nearEnd;
+						GridPoint2 farEnd;
 						// Same nearer-end choice as in TutorialUpgradeWhite.
-						if (Vector2.Distance(grid[point].gameObject.transform.position, grid[selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0]].gameObject.transform.position) > Vector2.Distance(grid[point].gameObject.transform.position, grid[selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1]].gameObject.transform.position))
+						if (Vector2.Distance(grid[point].transform.position, grid[selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0]].transform.position) > Vector2.Distance(grid[point].transform.position, grid[selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1]].transform.position))
 						{
-							minGridPoint = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1];
-							maxGridPoint = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0];
+							nearEnd = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1];
+							farEnd = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0];
 						}
 						else
 						{
-							minGridPoint = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0];
-							maxGridPoint = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1];
+							nearEnd = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[0];
+							farEnd = selectWhiteFlower.GetComponent<O_Flower>().whiteFlowerEndGrid[1];
 						}
 						selectWhiteFlower.transform.position = tmpGrid.transform.position;
-						selectWhiteFlower.transform.GetChild(0).transform.position = tmpGrid.transform.position;
-						selectWhiteFlower.transform.GetChild(1).transform.position = tmpGrid.transform.position;
-						selectWhiteFlower.transform.GetChild(0).transform.rotation = Quaternion.identity;
-						selectWhiteFlower.transform.GetChild(1).transform.rotation = Quaternion.identity;
+						selectWhiteFlower.transform.GetChild(0).position = tmpGrid.transform.position;
+						selectWhiteFlower.transform.GetChild(1).position = tmpGrid.transform.position;
+						selectWhiteFlower.transform.GetChild(0).rotation = Quaternion.identity;
+						selectWhiteFlower.transform.GetChild(1).rotation = Quaternion.identity;
 						selectWhiteFlower.GetComponent<LineRenderer>().SetPosition(0, new Vector3(tmpGrid.transform.position.x, tmpGrid.transform.position.y, 0));
 						selectWhiteFlower.GetComponent<LineRenderer>().SetPosition(1, new Vector3(tmpGrid.transform.position.x, tmpGrid.transform.position.y, 0));
 						selectWhiteFlower.GetComponent<BoxCollider2D>().enabled = false;
 						selectWhiteFlower.GetComponent<EdgeCollider2D>().enabled = false;
 						M_EventManager.Instance.PostNotification(EVENT_TYPE.SET_MOVE_WHITE_FLOWER_OBJECT, this, selectWhiteFlower);
 
-						O_Flower whiteLine = nowMoveFlower.GetComponent<O_Flower>();
+						O_Flower whiteLine = nowMoveFlower;
 						if (whiteLine.isWidth)
 						{
-							if (point.X > minGridPoint.X)
+							if (point.X > nearEnd.X)
 							{
-								for (int i = minGridPoint.X + 1; i < point.X; ++i)
+								for (int i = nearEnd.X + 1; i < point.X; ++i)
 								{
 									GridPoint2 tmpPoint = new GridPoint2(i, point.Y);
 									whiteLine.whiteFlowerGrid.Add(tmpPoint);
 									flowerObject.Add(tmpPoint, selectWhiteFlower.GetComponent<O_Flower>());
 									grid[tmpPoint].SetState(false);
-									grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+									grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 									whiteLine.flowerRange++;
 								}
 							}
 							else
 							{
-								for (int i = point.X + 1; i < minGridPoint.X; ++i)
+								for (int i = point.X + 1; i < nearEnd.X; ++i)
 								{
 									GridPoint2 tmpPoint = new GridPoint2(i, point.Y);
 									whiteLine.whiteFlowerGrid.Add(tmpPoint);
 									flowerObject.Add(tmpPoint, selectWhiteFlower.GetComponent<O_Flower>());
 									grid[tmpPoint].SetState(false);
-									grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+									grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 									whiteLine.flowerRange++;
 								}
 							}
 						}
 						else
 						{
-							if (point.Y > minGridPoint.Y)
+							if (point.Y > nearEnd.Y)
 							{
-								for (int i = minGridPoint.Y + 1; i < point.Y; ++i)
+								for (int i = nearEnd.Y + 1; i < point.Y; ++i)
 								{
 									GridPoint2 tmpPoint = new GridPoint2(point.X, i);
 									whiteLine.whiteFlowerGrid.Add(tmpPoint);
 									flowerObject.Add(tmpPoint, selectWhiteFlower.GetComponent<O_Flower>());
 									grid[tmpPoint].SetState(false);
-									grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+									grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 									whiteLine.flowerRange++;
 								}
 							}
 							else
 							{
-								for (int i = point.Y + 1; i < minGridPoint.Y; ++i)
+								for (int i = point.Y + 1; i < nearEnd.Y; ++i)
 								{
 									GridPoint2 tmpPoint = new GridPoint2(point.X, i);
 									whiteLine.whiteFlowerGrid.Add(tmpPoint);
 									flowerObject.Add(tmpPoint, selectWhiteFlower.GetComponent<O_Flower>());
 									grid[tmpPoint].SetState(false);
-									grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[5]);
+									grid[tmpPoint].SetType(CANNON_KIND.LINE, gridFlowerSprite[(int)CANNON_KIND.LINE]);
 									whiteLine.flowerRange++;
 								}
 							}
 						}
 
 						whiteLine.flowerRange++;
-						whiteLine.whiteFlowerEndGrid.Remove(minGridPoint);
+						whiteLine.whiteFlowerEndGrid.Remove(nearEnd);
 						whiteLine.whiteFlowerGrid.Add(point);
 						whiteLine.whiteFlowerEndGrid.Add(point);
 						flowerObject.Add(point, selectWhiteFlower.GetComponent<O_Flower>());
 						
-						M_EventManager.Instance.PostNotification(EVENT_TYPE.UPGRADE_WHITE_FLOWER_SECOND, this, GridMap.GridToWorld(maxGridPoint));
+						M_EventManager.Instance.PostNotification(EVENT_TYPE.UPGRADE_WHITE_FLOWER_SECOND, this, GridMap.GridToWorld(farEnd));
 						ResetSettable(false);
 						ClickActiveGrid(true);
 						M_EventManager.Instance.PostNotification(EVENT_TYPE.ACTIVE_GRID, this, false);
@@ -1261,7 +1259,7 @@ namespace Gamelogic.Grids2
 
 						GameObject tmpFlowerObject = flowerObject[point].gameObject;
 						nowSelectFlower = point;
-						M_EventManager.Instance.PostNotification(NorvelixLibrary.EnumList.EVENT_TYPE.SELECT_FLOWER, this, tmpFlowerObject);
+						M_EventManager.Instance.PostNotification(EVENT_TYPE.SELECT_FLOWER, this, tmpFlowerObject);
 						pickFlower = tmpGrid.cannonType;
 						FlowerObjectLayerInit();
 						FlowerObjectLayerSelect(tmpFlowerObject);
@@ -1431,7 +1429,7 @@ namespace Gamelogic.Grids2
 			foreach (var flower in flowerObject)
 			{
 				O_Flower tmpFlower = flower.Value;
-				if (tmpFlower.GetComponent<O_Flower>().kind != CANNON_KIND.LINE)
+				if (tmpFlower.kind != CANNON_KIND.LINE)
 				{
 					flower.Value.GetComponent<SpriteRenderer>().sortingOrder = -3;
 					flower.Value.transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = -1;
@@ -1440,8 +1438,8 @@ namespace Gamelogic.Grids2
 				{
 					// Values of the same key can repeat for LINE flowers, so one line gets this
 					// adjustment once per cell it covers. The result is the same each time.
-					tmpFlower.transform.GetChild(0).transform.position = new Vector3(tmpFlower.transform.GetChild(0).transform.position.x, tmpFlower.transform.GetChild(0).transform.position.y, 0.01f);
-					tmpFlower.transform.GetChild(1).transform.position = new Vector3(tmpFlower.transform.GetChild(1).transform.position.x, tmpFlower.transform.GetChild(1).transform.position.y, 0.01f);
+					tmpFlower.transform.GetChild(0).position = new Vector3(tmpFlower.transform.GetChild(0).position.x, tmpFlower.transform.GetChild(0).position.y, 0.01f);
+					tmpFlower.transform.GetChild(1).position = new Vector3(tmpFlower.transform.GetChild(1).position.x, tmpFlower.transform.GetChild(1).position.y, 0.01f);
 					LineRenderer tmpLineRenderer = tmpFlower.GetComponent<LineRenderer>();
 					tmpLineRenderer.SetPosition(0, new Vector3(tmpLineRenderer.GetPosition(0).x, tmpLineRenderer.GetPosition(0).y, 0.02f));
 					tmpLineRenderer.SetPosition(1, new Vector3(tmpLineRenderer.GetPosition(1).x, tmpLineRenderer.GetPosition(1).y, 0.02f));
@@ -1453,15 +1451,15 @@ namespace Gamelogic.Grids2
 			foreach (var flower in flowerObject)
 			{
 				O_Flower tmpFlower = flower.Value;
-				if (tmpFlower.GetComponent<O_Flower>().kind != CANNON_KIND.LINE)
+				if (tmpFlower.kind != CANNON_KIND.LINE)
 				{
 					flower.Value.GetComponent<SpriteRenderer>().sortingOrder = 0;
 					flower.Value.transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = 0;
 				}
 				else
 				{
-					tmpFlower.transform.GetChild(0).transform.position = new Vector3(tmpFlower.transform.GetChild(0).transform.position.x, tmpFlower.transform.GetChild(0).transform.position.y, 0.01f);
-					tmpFlower.transform.GetChild(1).transform.position = new Vector3(tmpFlower.transform.GetChild(1).transform.position.x, tmpFlower.transform.GetChild(1).transform.position.y, 0.01f);
+					tmpFlower.transform.GetChild(0).position = new Vector3(tmpFlower.transform.GetChild(0).position.x, tmpFlower.transform.GetChild(0).position.y, 0.01f);
+					tmpFlower.transform.GetChild(1).position = new Vector3(tmpFlower.transform.GetChild(1).position.x, tmpFlower.transform.GetChild(1).position.y, 0.01f);
 					LineRenderer tmpLineRenderer = tmpFlower.GetComponent<LineRenderer>();
 					tmpLineRenderer.SetPosition(0, new Vector3(tmpLineRenderer.GetPosition(0).x, tmpLineRenderer.GetPosition(0).y, 0.02f));
 					tmpLineRenderer.SetPosition(1, new Vector3(tmpLineRenderer.GetPosition(1).x, tmpLineRenderer.GetPosition(1).y, 0.02f));
@@ -1480,8 +1478,8 @@ namespace Gamelogic.Grids2
 			}
 			else
 			{
-				param.transform.GetChild(0).transform.position = new Vector3(param.transform.GetChild(0).transform.position.x, param.transform.GetChild(0).transform.position.y, -0.03f);
-				param.transform.GetChild(1).transform.position = new Vector3(param.transform.GetChild(1).transform.position.x, param.transform.GetChild(1).transform.position.y, -0.03f);
+				param.transform.GetChild(0).position = new Vector3(param.transform.GetChild(0).position.x, param.transform.GetChild(0).position.y, -0.03f);
+				param.transform.GetChild(1).position = new Vector3(param.transform.GetChild(1).position.x, param.transform.GetChild(1).position.y, -0.03f);
 				LineRenderer tmpLineRenderer = param.GetComponent<LineRenderer>();
 				tmpLineRenderer.SetPosition(0, new Vector3(tmpLineRenderer.GetPosition(0).x, tmpLineRenderer.GetPosition(0).y, -0.02f));
 				tmpLineRenderer.SetPosition(1, new Vector3(tmpLineRenderer.GetPosition(1).x, tmpLineRenderer.GetPosition(1).y, -0.02f));
