@@ -77,8 +77,8 @@ public class O_Creator : MonoBehaviour, IEventListener {
         motherBottom = GameObject.Find("MotherBottom");
         motherGrid = GameObject.Find("MotherGrid");
 
-        motherFlower = characterPos.gameObject.GetComponent<SpriteRenderer>().sprite;
-        motherFlowerBottom = motherBottom.gameObject.GetComponent<SpriteRenderer>().sprite;
+        motherFlower = characterPos.GetComponent<SpriteRenderer>().sprite;
+        motherFlowerBottom = motherBottom.GetComponent<SpriteRenderer>().sprite;
 
         // tmpB is a local copy, so Set here changes nothing on the sprite.
         Rect tmpB = backgroundSprite.sprite.textureRect;
@@ -209,8 +209,8 @@ public class O_Creator : MonoBehaviour, IEventListener {
     private void OnOneMore() {
         // Continuing restores the living flower sprites saved in Start, undoing the dead sprites
         // set by GameOver.
-        characterPos.gameObject.GetComponent<SpriteRenderer>().sprite = motherFlower;
-        motherBottom.gameObject.GetComponent<SpriteRenderer>().sprite = motherFlowerBottom;
+        characterPos.GetComponent<SpriteRenderer>().sprite = motherFlower;
+        motherBottom.GetComponent<SpriteRenderer>().sprite = motherFlowerBottom;
         // Each child of the bug parent holds the enemy as its own first child, so the enemy is
         // reached through GetChild(0).
         for (int i = 0; i < bugParnet.transform.childCount; i++) {
@@ -218,7 +218,7 @@ public class O_Creator : MonoBehaviour, IEventListener {
 
             // The listener is removed before Destroy so the enemy receives no further events
             // during the rest of this frame.
-            bugParnet.transform.GetChild(i).GetChild(0).gameObject.GetComponent<O_Enemy>().RemoveEventListener();
+            bugParnet.transform.GetChild(i).GetChild(0).GetComponent<O_Enemy>().RemoveEventListener();
 
             // Destroy is deferred to the end of the frame, so childCount stays stable while this
             // loop runs.
@@ -278,8 +278,8 @@ public class O_Creator : MonoBehaviour, IEventListener {
         // The dead sprites appear only after GAME_OVER_STOP_DELAY, so the final moments of play
         // show first.
         yield return new WaitForSeconds(SettingVar.GAME_OVER_STOP_DELAY);
-        characterPos.gameObject.GetComponent<SpriteRenderer>().sprite = dieMotherFlower;
-        motherBottom.gameObject.GetComponent<SpriteRenderer>().sprite = dieMotherFlowerBottom;
+        characterPos.GetComponent<SpriteRenderer>().sprite = dieMotherFlower;
+        motherBottom.GetComponent<SpriteRenderer>().sprite = dieMotherFlowerBottom;
     }
 
     private void OnPlusWave(int param) {
@@ -357,7 +357,7 @@ public class O_Creator : MonoBehaviour, IEventListener {
         pickFlower = EnumList.CANNON_KIND.LINE;
 
         GameObject tmpCannon = Instantiate(flowerPrefab[(int)pickFlower], param, Quaternion.identity); 
-        tmpCannon.transform.GetChild(0).gameObject.transform.DOScale(SettingVar.FIRST_FLOWER_SCALE, 0.1f).SetUpdate(true);
+        tmpCannon.transform.GetChild(0).DOScale(SettingVar.FIRST_FLOWER_SCALE, 0.1f).SetUpdate(true);
 
         nowActiveWhiteFlower = tmpCannon;
         // Both line points start at the tap, so the line has zero length until the second end is
@@ -379,8 +379,7 @@ public class O_Creator : MonoBehaviour, IEventListener {
 
     private void OnCreateWhiteFlowerSecond(Vector3 param) {
         CreateWhiteFlowerSecond(param);
-        // 5 is the kind index passed for the cost of a line barrier.
-        M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.SPEND_WATER_CREATE_FLOWER, this, (int)5);
+        M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.SPEND_WATER_CREATE_FLOWER, this, (int)EnumList.CANNON_KIND.LINE);
     }
 
     private void OnLoadWhiteFlowerSecond(Vector3 param) {
@@ -399,7 +398,7 @@ public class O_Creator : MonoBehaviour, IEventListener {
     private void CreateWhiteFlowerSecond(Vector3 param) {
         // Child 1 is the second end post; child 0 stays at the first tap.
         nowActiveWhiteFlower.transform.GetChild(1).position = new Vector3(param.x, param.y, 0);
-        nowActiveWhiteFlower.transform.GetChild(1).gameObject.transform.DOScale(SettingVar.FIRST_FLOWER_SCALE, 0.1f).SetUpdate(true);
+        nowActiveWhiteFlower.transform.GetChild(1).DOScale(SettingVar.FIRST_FLOWER_SCALE, 0.1f).SetUpdate(true);
         nowActiveWhiteFlower.GetComponent<LineRenderer>().SetPosition(1, new Vector3(param.x, param.y, 0));
 
         Transform fromTransform = nowActiveWhiteFlower.transform.GetChild(0);
@@ -487,7 +486,7 @@ public class O_Creator : MonoBehaviour, IEventListener {
         // from an earlier use.
         bloodPool.TryGetNextObject(position, Quaternion.identity, out tmpPrefab);
         tmpPrefab.transform.DOScale(0, 0);
-        tmpPrefab.transform.GetComponent<SpriteRenderer>().DOFade(1, 0);
+        tmpPrefab.GetComponent<SpriteRenderer>().DOFade(1, 0);
         tmpPrefab.GetComponent<SpriteRenderer>().sprite = blackBlood[Random.Range(0, 2)];
         // This faces along the sum of the two positions, not their difference.
         tmpPrefab.transform.up = characterPos.position + tmpPrefab.transform.position;
@@ -522,13 +521,13 @@ public class O_Creator : MonoBehaviour, IEventListener {
         tmpParticle.transform.DOScale(1f, 2f).OnComplete(delegate { Destroy(tmpParticle); });
     }
 
-    private void OnBomb(BombLevel bombPos) {
-        GameObject tmpBomb = Instantiate(bombPrefab, bombPos.position, Quaternion.identity);
+    private void OnBomb(BombLevel bomb) {
+        GameObject tmpBomb = Instantiate(bombPrefab, bomb.position, Quaternion.identity);
         tmpBomb.transform.DORotate(new Vector3(0, 0, Random.Range(0f, 180f)), 0);
         // The second tween scales to the same size, so it only holds the bomb at full size for 1.8
         // seconds before fading.
-        tmpBomb.transform.DOScale(SettingVar.CANNON_SPLASH_LEVEL[bombPos.lv], 0.1f).OnComplete(() => {
-            tmpBomb.transform.DOScale(SettingVar.CANNON_SPLASH_LEVEL[bombPos.lv], 1.8f).OnComplete(() => {
+        tmpBomb.transform.DOScale(SettingVar.CANNON_SPLASH_LEVEL[bomb.lv], 0.1f).OnComplete(() => {
+            tmpBomb.transform.DOScale(SettingVar.CANNON_SPLASH_LEVEL[bomb.lv], 1.8f).OnComplete(() => {
                 tmpBomb.GetComponent<SpriteRenderer>().DOFade(0, 0.5f).OnComplete(() => { Destroy(tmpBomb); });
             });
         });
@@ -538,9 +537,9 @@ public class O_Creator : MonoBehaviour, IEventListener {
         GameObject tmpPrefab;
         bloodPool.TryGetNextObject(param.position, Quaternion.identity, out tmpPrefab);
         tmpPrefab.transform.DOScale(0, 0);
-        tmpPrefab.transform.GetComponent<SpriteRenderer>().DOFade(1, 0);
-        // Cannon kind 0 maps to purple; bloodKind indexes the four sprites of each colour.
-        if ((int)param.bloodType == 0) {
+        tmpPrefab.GetComponent<SpriteRenderer>().DOFade(1, 0);
+        // FAST maps to purple; bloodKind indexes the four sprites of each colour.
+        if (param.bloodType == EnumList.CANNON_KIND.FAST) {
             tmpPrefab.GetComponent<SpriteRenderer>().sprite = purpleBlood[param.bloodKind];
         }
         else if(param.bloodType == EnumList.CANNON_KIND.BACK) {
@@ -594,16 +593,16 @@ public class O_Creator : MonoBehaviour, IEventListener {
         if(wave == 10) {
             // Bosses spawn between 20% and 80% along each edge, keeping them away from the
             // corners.
-            InitBossBug((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(0, Random.Range(Screen.height * 0.2f, Screen.height * 0.8f))), 8, 1.2f);
-            InitBossBug((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Random.Range(Screen.height * 0.2f, Screen.height * 0.8f))), 8, 1.2f);
-            InitBossBug((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(Random.Range(Screen.width * 0.2f, Screen.width * 0.8f), 0)), 8, 1.2f);
-            InitBossBug((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(Random.Range(Screen.width * 0.2f, Screen.width * 0.8f), Screen.height)), 8, 1.2f);
+            InitBossBug(Camera.main.ScreenToWorldPoint(new Vector2(0, Random.Range(Screen.height * 0.2f, Screen.height * 0.8f))), 8, 1.2f);
+            InitBossBug(Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Random.Range(Screen.height * 0.2f, Screen.height * 0.8f))), 8, 1.2f);
+            InitBossBug(Camera.main.ScreenToWorldPoint(new Vector2(Random.Range(Screen.width * 0.2f, Screen.width * 0.8f), 0)), 8, 1.2f);
+            InitBossBug(Camera.main.ScreenToWorldPoint(new Vector2(Random.Range(Screen.width * 0.2f, Screen.width * 0.8f), Screen.height)), 8, 1.2f);
         }
         else {
-            InitBossBug((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(0, Random.Range(Screen.height * 0.2f, Screen.height * 0.8f))), wave, 1.2f);
-            InitBossBug((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Random.Range(Screen.height * 0.2f, Screen.height * 0.8f))), wave, 1.2f);
-            InitBossBug((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(Random.Range(Screen.width * 0.2f, Screen.width * 0.8f), 0)), wave, 1.2f);
-            InitBossBug((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(Random.Range(Screen.width * 0.2f, Screen.width * 0.8f), Screen.height)), wave, 1.2f);
+            InitBossBug(Camera.main.ScreenToWorldPoint(new Vector2(0, Random.Range(Screen.height * 0.2f, Screen.height * 0.8f))), wave, 1.2f);
+            InitBossBug(Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Random.Range(Screen.height * 0.2f, Screen.height * 0.8f))), wave, 1.2f);
+            InitBossBug(Camera.main.ScreenToWorldPoint(new Vector2(Random.Range(Screen.width * 0.2f, Screen.width * 0.8f), 0)), wave, 1.2f);
+            InitBossBug(Camera.main.ScreenToWorldPoint(new Vector2(Random.Range(Screen.width * 0.2f, Screen.width * 0.8f), Screen.height)), wave, 1.2f);
         }
         remainBugCount = 0;
     }
@@ -654,19 +653,19 @@ public class O_Creator : MonoBehaviour, IEventListener {
                     // Top-edge spawns sit lower than the screen edge by 0.15625 of the screen
                     // width, the same offset the tutorial spawns use.
                     pos = new Vector2(Random.Range(0f, Screen.width), Screen.height - Screen.width * 0.15625f);
-                    worldPos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+                    worldPos = Camera.main.ScreenToWorldPoint(pos);
                     break;
                 case 1:
                     pos = new Vector2(Screen.width, Random.Range(0f, Screen.height));
-                    worldPos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+                    worldPos = Camera.main.ScreenToWorldPoint(pos);
                     break;
                 case 2:
                     pos = new Vector2(Random.Range(0f, Screen.width), 0);
-                    worldPos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+                    worldPos = Camera.main.ScreenToWorldPoint(pos);
                     break;
                 case 3:
                     pos = new Vector2(0, Random.Range(0f, Screen.height));
-                    worldPos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+                    worldPos = Camera.main.ScreenToWorldPoint(pos);
                     break;
             }
 
@@ -676,17 +675,17 @@ public class O_Creator : MonoBehaviour, IEventListener {
                 // This uses Screen.height for an x coordinate, so the spot moves with the screen's
                 // aspect ratio.
                 pos = new Vector2(Screen.height * 0.3f, 0);
-                worldPos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+                worldPos = Camera.main.ScreenToWorldPoint(pos);
                 tutorialNum++;
                 InitBug(worldPos, 1);
             } else if (tutorialNum == 1 && M_GameManager.Instance.isTutorial) {
                 pos = new Vector2(Screen.width * 0.8f, Screen.height - Screen.width * 0.15625f);
-                worldPos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+                worldPos = Camera.main.ScreenToWorldPoint(pos);
                 tutorialNum++;
                 InitBug(worldPos, 2);
             } else if(tutorialNum == 2 && M_GameManager.Instance.isTutorial) {
                 pos = new Vector2(Screen.width * 0.83f, Screen.height - Screen.width * 0.15625f);
-                worldPos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+                worldPos = Camera.main.ScreenToWorldPoint(pos);
                 InitBug(worldPos, 0);
             }
             else

@@ -10,7 +10,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
 
     private Vector3 aggroLinPosition;
 
-    private Vector3 playerPos;
+    private Vector3 destinationPos;
 
     private Vector3 finalDestinationPos;
 
@@ -103,7 +103,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
 
     Transform trans;
 
-    private Vector3 pausBack;
+    private Vector3 pushBack;
 
     private bool isPauseBack;
 
@@ -116,9 +116,9 @@ public class O_Enemy : MonoBehaviour, IEventListener {
         trans = transform;
         blockImage = GetComponent<SpriteRenderer>();
         finalDestinationPos = GameObject.Find("O_Hill").transform.position;
-        animator = transform.parent.gameObject.GetComponent<Animator>();
-        AggroLine = transform.GetChild(1).gameObject.GetComponent<LineRenderer>();
-        poisonSprite = transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>();
+        animator = transform.parent.GetComponent<Animator>();
+        AggroLine = transform.GetChild(1).GetComponent<LineRenderer>();
+        poisonSprite = transform.GetChild(0).GetComponent<SpriteRenderer>();
 
         if (M_GameManager.Instance.isTutorial)
         {
@@ -241,21 +241,21 @@ public class O_Enemy : MonoBehaviour, IEventListener {
     {
         if (isSetDestination && !isPause && !isFast)
         {
-            // Steps straight toward playerPos at speed units per second, and at speed times
+            // Steps straight toward destinationPos at speed units per second, and at speed times
             // SettingVar.FAST_SPEED in fast mode; nothing moves while paused or while
             // isSetDestination is false.
-            transform.position -= (transform.position - playerPos).normalized * Time.fixedDeltaTime * speed;
+            transform.position -= (transform.position - destinationPos).normalized * Time.fixedDeltaTime * speed;
         }
         else if(isSetDestination && !isPause && isFast)
         {
-            transform.position -= (transform.position - playerPos).normalized * speed * SettingVar.FAST_SPEED * Time.fixedDeltaTime;
+            transform.position -= (transform.position - destinationPos).normalized * speed * SettingVar.FAST_SPEED * Time.fixedDeltaTime;
         }
 
         // Turns 1.5 degrees each physics step, then compares the angle between up and the
-        // direction away from playerPos before and after that step. When the step made that angle
+        // direction away from destinationPos before and after that step. When the step made that angle
         // smaller, the turn direction flips for the next step, so the heading keeps swinging
         // around that angle rather than settling.
-        upPos = playerPos - trans.position;
+        upPos = destinationPos - trans.position;
         float firstAngle = Vector3.Angle(trans.up, -upPos);
         if (isRightTurn)
         {
@@ -265,7 +265,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
         {
             trans.Rotate(new Vector3(0.0f, 0.0f, 1.0f) * 1.5f);
         }
-        upPos = playerPos - trans.position;
+        upPos = destinationPos - trans.position;
         float afterAngle = Vector3.Angle(trans.up, -upPos);
         if (firstAngle > afterAngle)
         {
@@ -283,8 +283,8 @@ public class O_Enemy : MonoBehaviour, IEventListener {
         // While aggro is on, the line runs from this enemy to the aggro source every step.
         if (isAggroState)
         {
-            AggroLine.GetComponent<LineRenderer>().SetPosition(0, trans.position);
-            AggroLine.GetComponent<LineRenderer>().SetPosition(1, aggroLinPosition);
+            AggroLine.SetPosition(0, trans.position);
+            AggroLine.SetPosition(1, aggroLinPosition);
         }
 
         // Each enemy sends NEXT_TUTORIAL at most once. With isTutorialTop 1 it fires once the
@@ -502,13 +502,13 @@ public class O_Enemy : MonoBehaviour, IEventListener {
     /// </summary>
     public void SetDestination(Vector3 destination)
     {
-        playerPos = destination;
+        destinationPos = destination;
         isSetDestination = true;
     }
 
     public void SetDestination()
     {
-        playerPos = finalDestinationPos;
+        destinationPos = finalDestinationPos;
         isSetDestination = true;
     }
 
@@ -559,7 +559,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BALCK_BLOOD, this, new Vector3(transform.position.x, transform.position.y, 0.0f));
             count--;
             SetScale();
-            Damage(transform.gameObject, 0.5f);
+            Damage(gameObject, 0.5f);
             // A bomb kill sprays 2 to 3 blood (the upper bound is exclusive for int Random.Range).
             // Bullet kills spray 0 to 1.
             if(count <= 0 && !isDie)
@@ -567,7 +567,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
                 isDie = true;
                 M_SoundManager.Instance.bugKill.Play();
                 M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.ADD_WATER, this, SettingVar.BUG_GAIN_WATER);
-                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, transform.gameObject);
+                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, gameObject);
 
                 BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.SPLASH, col.transform.up,
                     new Vector3(transform.position.x, transform.position.y, 0.0f), Random.Range(2, 4));
@@ -587,8 +587,8 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             if (!isDie)
             {
                 isDie = true;
-                transform.gameObject.transform.DOPause();
-                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, transform.gameObject);
+                transform.DOPause();
+                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, gameObject);
                 RemoveEventListener();
                 DeadBug();
             }
@@ -598,14 +598,14 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BALCK_BLOOD, this, new Vector3(transform.position.x, transform.position.y, 0.0f));
             count--;
             SetScale();
-            Damage(transform.gameObject, 0.5f);
+            Damage(gameObject, 0.5f);
             if (count <= 0 && !isDie)
             {
                 isDie = true;
                 M_SoundManager.Instance.bugKill.Play();
-                transform.gameObject.transform.DOPause();
+                transform.DOPause();
                 M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.ADD_WATER, this, SettingVar.BUG_GAIN_WATER);
-                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, transform.gameObject);
+                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, gameObject);
 
                 BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.FAST, col.transform.up,
                     new Vector3(transform.position.x, transform.position.y, 0.0f), Random.Range(0, 2));
@@ -617,7 +617,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             // The bullet is moved to y 15 and deactivated, so it takes no further part in
             // collisions.
             col.GetComponent<O_Bullet>().RemoneEventListener();
-            col.gameObject.transform.position = new Vector3(0.0f, 15.0f, 0.0f);
+            col.transform.position = new Vector3(0.0f, 15.0f, 0.0f);
             col.gameObject.SetActive(false);
         }
         else if (col.gameObject.CompareTag(BulletBackString))
@@ -625,14 +625,13 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BALCK_BLOOD, this, new Vector3(transform.position.x, transform.position.y, 0.0f));
             count--;
             SetScale();
-            Vector2 hitDir = ((Vector2)transform.position - (Vector2)col.gameObject.transform.position).normalized;
             // Knockback pushes along the bullet's facing, scaled by SettingVar.CANNON_BACK_LEVEL
             // at the bullet's lv times 70. The kill check comes after the push and after the
             // bullet is removed.
-            pausBack = new Vector2(col.transform.up.normalized.x, col.transform.up.normalized.y) * SettingVar.CANNON_BACK_LEVEL[col.GetComponent<O_Bullet>().lv] * 70.0f;
-            GetComponent<Rigidbody2D>().AddForce(pausBack);
+            pushBack = new Vector2(col.transform.up.normalized.x, col.transform.up.normalized.y) * SettingVar.CANNON_BACK_LEVEL[col.GetComponent<O_Bullet>().lv] * 70.0f;
+            GetComponent<Rigidbody2D>().AddForce(pushBack);
             col.GetComponent<O_Bullet>().RemoneEventListener();
-            col.gameObject.transform.position = new Vector3(0.0f, 15.0f, 0.0f);
+            col.transform.position = new Vector3(0.0f, 15.0f, 0.0f);
             col.gameObject.SetActive(false);
 
             if (count <= 0 && !isDie)
@@ -640,7 +639,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
                 isDie = true;
                 M_SoundManager.Instance.bugKill.Play();
                 M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.ADD_WATER, this, SettingVar.BUG_GAIN_WATER);
-                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, transform.gameObject);
+                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, gameObject);
 
                 BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.BACK, col.transform.up,
                     new Vector3(transform.position.x, transform.position.y, 0.0f), Random.Range(0, 2));
@@ -658,12 +657,12 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.BOMB, this, bombL);
             
             col.GetComponent<O_Bullet>().RemoneEventListener();
-            col.gameObject.transform.position = new Vector3(0.0f, 15.0f, 0.0f);
+            col.transform.position = new Vector3(0.0f, 15.0f, 0.0f);
             col.gameObject.SetActive(false);
         }
         else if (col.gameObject.CompareTag(FlowerHitBoxString))
         {
-            col.transform.parent.gameObject.GetComponent<O_Flower>().HitFlower();
+            col.transform.parent.GetComponent<O_Flower>().HitFlower();
         }
 
         // Barrier detour. The target moves to a point one unit past the nearer x edge of the
@@ -678,24 +677,24 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             {
                 isShouldSetDes = true;
 
-                float distMax = Mathf.Abs(transform.position.x - col.gameObject.GetComponent<BoxCollider2D>().bounds.max.x);
-                float distMin = Mathf.Abs(transform.position.x - col.gameObject.GetComponent<BoxCollider2D>().bounds.min.x);
+                float distMax = Mathf.Abs(transform.position.x - col.GetComponent<BoxCollider2D>().bounds.max.x);
+                float distMin = Mathf.Abs(transform.position.x - col.GetComponent<BoxCollider2D>().bounds.min.x);
 
                 if(distMax > distMin)
                 {
-                    SetDestination(new Vector3(col.gameObject.GetComponent<BoxCollider2D>().bounds.min.x - 1.0f,
+                    SetDestination(new Vector3(col.GetComponent<BoxCollider2D>().bounds.min.x - 1.0f,
                         transform.position.y, 0.0f));
                     isShouldWidth = true;
                     isShouldMax = false;
-                    shouldValue = col.gameObject.GetComponent<BoxCollider2D>().bounds.min.x - 1.0f;
+                    shouldValue = col.GetComponent<BoxCollider2D>().bounds.min.x - 1.0f;
                 }
                 else
                 {
-                    SetDestination(new Vector3(col.gameObject.GetComponent<BoxCollider2D>().bounds.max.x + 1.0f,
+                    SetDestination(new Vector3(col.GetComponent<BoxCollider2D>().bounds.max.x + 1.0f,
                         transform.position.y, 0.0f));
                     isShouldWidth = true;
                     isShouldMax = true;
-                    shouldValue = col.gameObject.GetComponent<BoxCollider2D>().bounds.max.x + 1.0f;
+                    shouldValue = col.GetComponent<BoxCollider2D>().bounds.max.x + 1.0f;
                 }
             }
         }
@@ -708,26 +707,26 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             {
                 isShouldSetDes = true;
 
-                float distMax = Mathf.Abs(transform.position.y - col.gameObject.GetComponent<BoxCollider2D>().bounds.max.y);
-                float distMin = Mathf.Abs(transform.position.y - col.gameObject.GetComponent<BoxCollider2D>().bounds.min.y);
+                float distMax = Mathf.Abs(transform.position.y - col.GetComponent<BoxCollider2D>().bounds.max.y);
+                float distMin = Mathf.Abs(transform.position.y - col.GetComponent<BoxCollider2D>().bounds.min.y);
 
                 if (distMax > distMin)
                 {
                     SetDestination(new Vector3(transform.position.x,
-                        col.gameObject.GetComponent<BoxCollider2D>().bounds.min.y - 1.0f, 0.0f));
+                        col.GetComponent<BoxCollider2D>().bounds.min.y - 1.0f, 0.0f));
 
                     isShouldWidth = false;
                     isShouldMax = false;
-                    shouldValue = col.gameObject.GetComponent<BoxCollider2D>().bounds.min.y - 1.0f;
+                    shouldValue = col.GetComponent<BoxCollider2D>().bounds.min.y - 1.0f;
                 }
                 else
                 {
                     SetDestination(new Vector3(transform.position.x,
-                        col.gameObject.GetComponent<BoxCollider2D>().bounds.max.y + 1.0f, 0.0f));
+                        col.GetComponent<BoxCollider2D>().bounds.max.y + 1.0f, 0.0f));
 
                     isShouldWidth = false;
                     isShouldMax = true;
-                    shouldValue = col.gameObject.GetComponent<BoxCollider2D>().bounds.max.y + 1.0f;
+                    shouldValue = col.GetComponent<BoxCollider2D>().bounds.max.y + 1.0f;
                 }
             }
         }
@@ -738,13 +737,13 @@ public class O_Enemy : MonoBehaviour, IEventListener {
     /// interval taken from SettingVar.CANNON_POISON_LEVEL at the flower's lv. Every later hit while
     /// poisoned costs one count directly.
     /// </summary>
-    public void PoisonHit(GameObject col)
+    public void PoisonHit(GameObject flower)
     {
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.SHAKE_CAMERA, this);
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BALCK_BLOOD, this, new Vector3(transform.position.x, transform.position.y, 0.0f));
         if (!isPoisonState)
         {
-            poisonDelay = SettingVar.CANNON_POISON_LEVEL[col.GetComponent<O_Flower>().lv];
+            poisonDelay = SettingVar.CANNON_POISON_LEVEL[flower.GetComponent<O_Flower>().lv];
             poisonCoroutine = StartCoroutine(Poison());
             isPoisonState = true;
             // Restarts the interval count so that a pause taken now saves the full poisonDelay.
@@ -754,15 +753,15 @@ public class O_Enemy : MonoBehaviour, IEventListener {
         {
             count--;
             SetScale();
-            Damage(transform.gameObject, 0.5f);
+            Damage(gameObject, 0.5f);
             if (count <= 0 && !isDie)
             {
                 isDie = true;
                 M_SoundManager.Instance.bugKill.Play();
                 M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.ADD_WATER, this, SettingVar.BUG_GAIN_WATER);
-                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, transform.gameObject);
+                M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, gameObject);
 
-                BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.POISON, transform.position - col.transform.position,
+                BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.POISON, transform.position - flower.transform.position,
                     new Vector3(transform.position.x, transform.position.y, 0.0f), Random.Range(0, 2));
                 M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BLOOD, this, tmpBlood);
 
@@ -775,16 +774,16 @@ public class O_Enemy : MonoBehaviour, IEventListener {
     /// <summary>
     /// Costs one count each call. Unlike PoisonHit, it has no first-hit exception.
     /// </summary>
-    public void AggroAttack(GameObject col)
+    public void AggroAttack(GameObject flower)
     {
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.SHAKE_CAMERA, this);
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BALCK_BLOOD, this, new Vector3(transform.position.x, transform.position.y, 0.0f));
 
-        BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.AGGRO, transform.position - col.transform.position,
+        BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.AGGRO, transform.position - flower.transform.position,
             new Vector3(transform.position.x, transform.position.y, 0.0f), Random.Range(0, 2));
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BLOOD, this, tmpBlood);
 
-        Damage(transform.gameObject, 0.5f);
+        Damage(gameObject, 0.5f);
         count--;
         SetScale();
 
@@ -795,7 +794,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
             M_SoundManager.Instance.bugKill.Play();
             
             M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.ADD_WATER, this, SettingVar.BUG_GAIN_WATER);
-            M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, transform.gameObject);
+            M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, gameObject);
 
             RemoveEventListener();
             DeadBug();
@@ -806,7 +805,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
     /// Switches the target to the attacker's position and draws the aggro line. Barrier detours
     /// return to aggroLinPosition while isAggroState stays on.
     /// </summary>
-    public void AggroHit(GameObject col)
+    public void AggroHit(GameObject flower)
     {
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.SHAKE_CAMERA, this);
         AggroLine.enabled = true;
@@ -817,14 +816,14 @@ public class O_Enemy : MonoBehaviour, IEventListener {
 
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BALCK_BLOOD, this, new Vector3(transform.position.x, transform.position.y, 0.0f));
 
-        BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.AGGRO, transform.position - col.transform.position,
+        BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.AGGRO, transform.position - flower.transform.position,
             new Vector3(transform.position.x, transform.position.y, 0.0f), Random.Range(0, 2));
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.CREATE_BLOOD, this, tmpBlood);
 
-        Damage(transform.gameObject, 0.5f);
+        Damage(gameObject, 0.5f);
 
-        aggroLinPosition = col.transform.position;
-        SetDestination(col.transform.position);
+        aggroLinPosition = flower.transform.position;
+        SetDestination(flower.transform.position);
     }
 
     /// <summary>
@@ -832,17 +831,17 @@ public class O_Enemy : MonoBehaviour, IEventListener {
     /// only from the shake's OnComplete, and not once the game is over. Stun times above 1.1 use
     /// the smaller shake strength, and every caller here passes 0.5.
     /// </summary>
-    private void Damage(GameObject tmp, float stunTime)
+    private void Damage(GameObject target, float stunTime)
     {
         M_SoundManager.Instance.bugHit.Play();
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.SHAKE_CAMERA, this);
         isSetDestination = false;
 
-        tmp.transform.DOPause();
+        target.transform.DOPause();
 
         if (stunTime > 1.1f)
         {
-            tmp.transform.DOShakePosition(stunTime, 0.01f, 10, 90.0f, false)
+            target.transform.DOShakePosition(stunTime, 0.01f, 10, 90.0f, false)
                 .OnComplete(() =>
                 {
                     isSetDestination = M_GameManager.Instance.gameState != EnumList.GAME_STATE.OVER;
@@ -850,7 +849,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
         }
         else
         {
-            tmp.transform.DOShakePosition(stunTime, 0.05f, 10, 90.0f, false)
+            target.transform.DOShakePosition(stunTime, 0.05f, 10, 90.0f, false)
                 .OnComplete(() =>
                 {
                     isSetDestination = M_GameManager.Instance.gameState != EnumList.GAME_STATE.OVER;
@@ -885,7 +884,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
                     isDie = true;
                     M_SoundManager.Instance.bugKill.Play();
                     M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.ADD_WATER, this, SettingVar.BUG_GAIN_WATER);
-                    M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, transform.gameObject);
+                    M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.KILL_BUG, this, gameObject);
 
                     BloodStruct tmpBlood = new BloodStruct(EnumList.CANNON_KIND.POISON, new Vector3(0.0f, 0.0f, 0.0f),
                         new Vector3(transform.position.x, transform.position.y, 0.0f), Random.Range(2, 4));
@@ -897,8 +896,8 @@ public class O_Enemy : MonoBehaviour, IEventListener {
 
                 // Movement resumes only when the 0.2 second shake completes.
                 isSetDestination = false;
-                transform.gameObject.transform.DOPause();
-                transform.gameObject.transform.DOShakePosition(0.2f, 0.05f, 10, 90.0f, false)
+                transform.DOPause();
+                transform.DOShakePosition(0.2f, 0.05f, 10, 90.0f, false)
                 .OnComplete(() =>
                     {
                         isSetDestination = M_GameManager.Instance.gameState != EnumList.GAME_STATE.OVER;
@@ -921,7 +920,7 @@ public class O_Enemy : MonoBehaviour, IEventListener {
         }
 
         poisonCoroutine = null;
-        gameObject.transform.localPosition = Vector3.zero;
+        transform.localPosition = Vector3.zero;
         transform.parent.gameObject.SetActive(false);
     }
 
