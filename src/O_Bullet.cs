@@ -94,13 +94,13 @@ public class O_Bullet : MonoBehaviour, IEventListener
 
     void Update()
     {
-        Vector3 tmp = Camera.main.WorldToScreenPoint(this.gameObject.transform.position);
-        if (tmp.x > Screen.width || tmp.x < 0 || tmp.y > Screen.height || tmp.y < 0)
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
+        if (screenPos.x > Screen.width || screenPos.x < 0 || screenPos.y > Screen.height || screenPos.y < 0)
         {
             // Listeners are removed before deactivating, so an off-screen bullet no longer
             // receives pause or speed events.
             RemoneEventListener();
-            this.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
     }
 }

@@ -26,8 +26,8 @@ public class O_Flower : MonoBehaviour, IEventListener
     private Coroutine shotBallCoroutine;
     private Coroutine aggroAttackCoroutine;
 
-    private SpriteRenderer cannonSprite;
-    private SpriteRenderer bottomSprite;
+    private SpriteRenderer cannonRenderer;
+    private SpriteRenderer bottomRenderer;
 
     private EZObjectPools.EZObjectPool bulletBack;
     private EZObjectPools.EZObjectPool bulletFast;
@@ -135,8 +135,8 @@ public class O_Flower : MonoBehaviour, IEventListener
             StopCoroutine(attackCoroutine);
         }
 
-        cannonSprite = cannonObject.GetComponent<SpriteRenderer>();
-        bottomSprite = gameObject.GetComponent<SpriteRenderer>();
+        cannonRenderer = cannonObject.GetComponent<SpriteRenderer>();
+        bottomRenderer = GetComponent<SpriteRenderer>();
 
         // The pools are found by object name once, so these scene objects must exist before any
         // flower starts.
@@ -549,13 +549,13 @@ public class O_Flower : MonoBehaviour, IEventListener
         if (kind != EnumList.CANNON_KIND.LINE)
         {
             cannonObject.GetComponent<SpriteRenderer>().sprite = topSprite;
-            gameObject.GetComponent<SpriteRenderer>().sprite = bottomSprite;
+            GetComponent<SpriteRenderer>().sprite = bottomSprite;
         }
 
         else
         {
-            gameObject.transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().sprite = topSprite; //맨 위
-            gameObject.transform.GetChild(1).gameObject.GetComponent<SpriteRenderer>().sprite = topSprite; //맨 위
+            transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = topSprite; //맨 위
+            transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = topSprite; //맨 위
         }
 
     }
@@ -592,7 +592,7 @@ public class O_Flower : MonoBehaviour, IEventListener
             {
                 if (kind == EnumList.CANNON_KIND.LINE) //선줄기
                 {
-                    gameObject.GetComponent<EdgeCollider2D>().enabled = false;
+                    GetComponent<EdgeCollider2D>().enabled = false;
                     for (int i = 0; i < bugList.Count; i++)
                     {
                         bugList[i].GetComponent<O_Enemy>().SetDestination();
@@ -631,7 +631,7 @@ public class O_Flower : MonoBehaviour, IEventListener
     {
         if (kind == EnumList.CANNON_KIND.LINE) //선줄기
         {
-            gameObject.GetComponent<EdgeCollider2D>().enabled = false;
+            GetComponent<EdgeCollider2D>().enabled = false;
 
             for (int i = 0; i < bugList.Count; i++)
             {
@@ -664,12 +664,12 @@ public class O_Flower : MonoBehaviour, IEventListener
 
         // The current sprite is restored when the shake ends. HitFlower ignores hits for 0.6
         // seconds, longer than the shake, so an earlier shake has restored it by the next call.
-        Sprite tmpSprite = bottomSprite.sprite;
-        bottomSprite.sprite = damageSprite;
-        gameObject.transform.DOPause();
-        gameObject.transform.DOShakePosition(0.5f, 0.05f, 10, 90, false, true).OnComplete(() =>
+        Sprite tmpSprite = bottomRenderer.sprite;
+        bottomRenderer.sprite = damageSprite;
+        transform.DOPause();
+        transform.DOShakePosition(0.5f, 0.05f, 10, 90, false, true).OnComplete(() =>
         {
-            bottomSprite.sprite = tmpSprite;
+            bottomRenderer.sprite = tmpSprite;
         });
     }
 
@@ -677,10 +677,10 @@ public class O_Flower : MonoBehaviour, IEventListener
     {
         M_EventManager.Instance.PostNotification(EnumList.EVENT_TYPE.HIT_FLOWER_ACTIVE_GAUSE, this, gameObject);
 
-        gameObject.transform.GetChild(0).DOPause(); //맨 위
-        gameObject.transform.GetChild(0).DOShakePosition(0.3f, 0.03f, 10, 90, false, true);
-        gameObject.transform.GetChild(1).DOPause(); //맨 위
-        gameObject.transform.GetChild(1).DOShakePosition(0.3f, 0.03f, 10, 90, false, true);
+        transform.GetChild(0).DOPause(); //맨 위
+        transform.GetChild(0).DOShakePosition(0.3f, 0.03f, 10, 90, false, true);
+        transform.GetChild(1).DOPause(); //맨 위
+        transform.GetChild(1).DOShakePosition(0.3f, 0.03f, 10, 90, false, true);
     }
 
     public void DieFlower(Sprite damageSprite) //적군에게 딱 맞았을 때
@@ -689,7 +689,7 @@ public class O_Flower : MonoBehaviour, IEventListener
 
         if (kind != EnumList.CANNON_KIND.LINE)
         {
-            bottomSprite.sprite = damageSprite;
+            bottomRenderer.sprite = damageSprite;
         }
     }
 }

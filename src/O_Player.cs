@@ -66,8 +66,7 @@ public class O_Player : MonoBehaviour, IEventListener {
     /// cannons showing.
     /// </summary>
     private void OnInitCannon() {
-        EnumList.CANNON_KIND _nowCannon = M_GameManager.Instance.nowCannon;
-        switch (_nowCannon) {
+        switch (M_GameManager.Instance.nowCannon) {
             case EnumList.CANNON_KIND.FAST: cannonFast.SetActive(true); break;
             case EnumList.CANNON_KIND.BACK: cannonBack.SetActive(true); break;
             case EnumList.CANNON_KIND.POISON: cannonPoison.SetActive(true); break;
@@ -81,6 +80,6 @@ public class O_Player : MonoBehaviour, IEventListener {
     private void OnStartGame() {
         // One full turn every 8 seconds with a linear ease, looping forever (-1); each call starts
         // another tween on the same transform.
-        this.transform.DORotate(new Vector3(0, 0, 360f), 8f, RotateMode.FastBeyond360).SetLoops(-1).SetEase(AnimationCurve.Linear(0, 0, 1, 1));
+        transform.DORotate(new Vector3(0, 0, 360f), 8f, RotateMode.FastBeyond360).SetLoops(-1).SetEase(AnimationCurve.Linear(0, 0, 1, 1));
     }
 }

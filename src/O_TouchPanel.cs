@@ -51,7 +51,7 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 	float dist;
 	Vector2 dir;
 	float worldDist;
-	Vector2 tmp;
+	Vector2 midPoint;
 
 	////////////////////////////////////////////////////////////
 	//初期化
@@ -73,7 +73,7 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 		clickPositionObject1 = GameObject.Find("O_ClickPosition1");
 		clickPositionObject2 = GameObject.Find("O_ClickPosition2");
 		clickPositionObject3 = GameObject.Find("O_ClickPosition3");
-		for(int i = 0;i < 6;i++){
+		for(int i = 0;i < dragObject.Length;i++){
 			dragObject[i] = GameObject.Find("DragObject"+i);
 		}
 	}
@@ -82,7 +82,7 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 	void Start () {
 		// Hooks the manager's re-init event so InitEventListener can register INIT_GAME again
 		// whenever the manager asks.
-		M_EventManager.Instance.AddListener(NorvelixLibrary.EnumList.EVENT_TYPE.INIT_EVENT_LISTENER_IN_MANAGER, OnEvent);
+		M_EventManager.Instance.AddListener(EnumList.EVENT_TYPE.INIT_EVENT_LISTENER_IN_MANAGER, OnEvent);
 		InitEventListener();
 	}
 
@@ -90,11 +90,11 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 	//--------------------------------------------------
 	//EventListener初期化
 	void InitEventListener() {
-		M_EventManager.Instance.AddListener(NorvelixLibrary.EnumList.EVENT_TYPE.INIT_GAME, OnEvent);
+		M_EventManager.Instance.AddListener(EnumList.EVENT_TYPE.INIT_GAME, OnEvent);
 	}
 
 	//イベント処理
-	public void OnEvent (NorvelixLibrary.EnumList.EVENT_TYPE eventType, Component sender, object param = null) {
+	public void OnEvent (EnumList.EVENT_TYPE eventType, Component sender, object param = null) {
 		switch (eventType) {
 			case EnumList.EVENT_TYPE.INIT_EVENT_LISTENER_IN_MANAGER:
 				OnInitEventListenerInManager();
@@ -227,7 +227,6 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 				//線単体のベクトル
 				Vector2 vec12 = world_pos2 - world_pos1;
 				//始点から終点の距離
-				float dist12 = Vector2.Distance(world_pos2, world_pos1);
 
 				//プレイヤーから始点の距離
 				Vector2 vecP1 = SettingVar.PLAYER_POSITION - world_pos1;
@@ -270,8 +269,8 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 					firstLineObject.transform.DORotate(new Vector3(0f, 0f, degree), 0f);//角度を変える
 					// Half of the screen-space direction gives the midpoint. It is converted to
 					// world coordinates after the offset is applied.
-					tmp = Camera.main.ScreenToWorldPoint(beforePos + new Vector2(dir.x*5/10f, dir.y*5/10f));//始点と終点の中点
-					firstLineObject.transform.DOMove(new Vector3(tmp.x, tmp.y, 0f), 0f);
+					midPoint = Camera.main.ScreenToWorldPoint(beforePos + new Vector2(dir.x*5/10f, dir.y*5/10f));//始点と終点の中点
+					firstLineObject.transform.DOMove(new Vector3(midPoint.x, midPoint.y, 0f), 0f);
 
 					//クリック位置の移動
 					if(clickPositionOrder == 1){
@@ -340,7 +339,6 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 					//線単体のベクトル
 					Vector2 vec12 = world_pos2 - world_pos1;
 					//始点から終点の距離
-					float dist12 = Vector2.Distance(world_pos2, world_pos1);
 
 					//プレイヤーから始点の距離
 					Vector2 vecP1 = SettingVar.PLAYER_POSITION - world_pos1;
@@ -375,8 +373,8 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 						firstLineObject.transform.DOScaleY(worldDist*1.15f, 0f);
 						
 						firstLineObject.transform.DORotate(new Vector3(0f, 0f, degree), 0f);//角度を変える
-						tmp = Camera.main.ScreenToWorldPoint(beforePos + new Vector2(dir.x*5/10f, dir.y*5/10f));//始点と終点の中点
-						firstLineObject.transform.DOMove(new Vector3(tmp.x, tmp.y, 0f), 0f);
+						midPoint = Camera.main.ScreenToWorldPoint(beforePos + new Vector2(dir.x*5/10f, dir.y*5/10f));//始点と終点の中点
+						firstLineObject.transform.DOMove(new Vector3(midPoint.x, midPoint.y, 0f), 0f);
 
 						//クリック位置の移動
 						if(clickPositionOrder == 1){
@@ -431,7 +429,6 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 					//線単体のベクトル
 					Vector2 vec12 = world_pos2 - world_pos1;
 					//始点から終点の距離
-					float dist12 = Vector2.Distance(world_pos2, world_pos1);
 
 					//プレイヤーから始点の距離
 					Vector2 vecP1 = SettingVar.PLAYER_POSITION - world_pos1;
@@ -468,8 +465,8 @@ public class O_TouchPanel : MonoBehaviour, IPointerClickHandler, IEventListener 
 						secondLineObject.transform.DOScaleY(worldDist*1.15f, 0f);
 						
 						secondLineObject.transform.DORotate(new Vector3(0f, 0f, degree), 0f);//角度を変える
-						tmp = Camera.main.ScreenToWorldPoint(beforePos + new Vector2(dir.x*5/10f, dir.y*5/10f));//始点と終点の中点
-						secondLineObject.transform.DOMove(new Vector3(tmp.x, tmp.y, 0f), 0f);
+						midPoint = Camera.main.ScreenToWorldPoint(beforePos + new Vector2(dir.x*5/10f, dir.y*5/10f));//始点と終点の中点
+						secondLineObject.transform.DOMove(new Vector3(midPoint.x, midPoint.y, 0f), 0f);
 
 						//クリック位置の移動
 						if(clickPositionOrder == 1){

@@ -135,7 +135,7 @@ public class O_WhiteFlowerDamage : MonoBehaviour, IEventListener
         while (bugList.Count > 0)
         {
             tmpTimer = 0.0f;
-            gameObject.GetComponent<O_Flower>().HitFlower();
+            GetComponent<O_Flower>().HitFlower();
             yield return new WaitForSeconds(SettingVar.WHITE_FLOWER_DAMAGE_DELAY);
         }
         isDoing = false;
