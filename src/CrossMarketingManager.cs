@@ -15,8 +15,8 @@ public class CrossMarketingManager : MonoBehaviour
     public GameObject crossCanvas;
     private string MarketURL;
     public string GetDataURL = "http://203.0.113.10/get_url";
-    const string key = "game_id";
-    const int value = 26;
+    const string GAME_ID_KEY = "game_id";
+    const int GAME_ID = 26;
 
     JSONObject json = new JSONObject();
     //세로
@@ -60,7 +60,7 @@ public class CrossMarketingManager : MonoBehaviour
     IEnumerator post()
     {
         WWWForm form = new WWWForm();
-        form.AddField(key, value);
+        form.AddField(GAME_ID_KEY, GAME_ID);
         WWW www = new WWW(GetDataURL, form);
         yield return www;
         if (www.error != null)
@@ -86,10 +86,10 @@ public class CrossMarketingManager : MonoBehaviour
         if (www.error == null)
         {
             img.texture = www.texture;
-            crossCanvas.gameObject.SetActive(true);
+            crossCanvas.SetActive(true);
             crossCanvas.GetComponent<Image>().DOFade(0.6f, 1).SetEase(Ease.Linear);
-            img.GetComponent<Transform>().localScale = Vector3.zero;
-            img.GetComponent<Transform>().DOScale(new Vector3(1.0f, 1.0f, 1.0f), 1.5f).SetEase(Ease.InOutBack);
+            img.transform.localScale = Vector3.zero;
+            img.transform.DOScale(Vector3.one, 1.5f).SetEase(Ease.InOutBack);
         }
         else
         {
@@ -114,10 +114,10 @@ public class CrossMarketingManager : MonoBehaviour
     {
         if (!ObscuredPrefs.HasKey(WILL_SHOW_AFTER_RETENSION_KEY))
         {
-            ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, this.willShowAfterRetension);
+            ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, willShowAfterRetension);
         }
-        int willShowAfterRetension = ObscuredPrefs.GetInt(WILL_SHOW_AFTER_RETENSION_KEY) - 1;
-        ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, willShowAfterRetension);
+        int remaining = ObscuredPrefs.GetInt(WILL_SHOW_AFTER_RETENSION_KEY) - 1;
+        ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, remaining);
         Debug.Log("CrossCount   ShowAfterRetension");
     }
 }

@@ -13,10 +13,10 @@ public class M_GameManager : MonoBehaviour, IEventListener, IStateObject
 
     public CANNON_KIND nowCannon;
 
-    private StateManager M_gameManager;
-    private State S_gameManager_Stage;
-    private State S_gameManager_Title;
-    private State S_gameManager_Store;
+    private StateManager stateManager;
+    private State stageState;
+    private State titleState;
+    private State storeState;
     public bool isTutorial;
     //튜토리얼 여부
 
@@ -122,13 +122,13 @@ public class M_GameManager : MonoBehaviour, IEventListener, IStateObject
     public void InitState()
     {
         // States are added as components on this object, so they live as long as the manager does.
-        M_gameManager = gameObject.AddComponent<StateManager>();
-        S_gameManager_Stage = gameObject.AddComponent<S_GameManager_Stage>();
-        S_gameManager_Title = gameObject.AddComponent<S_GameManager_Title>();
-        S_gameManager_Store = gameObject.AddComponent<S_GameManager_Store>();
-        M_gameManager.AddState(S_gameManager_Title);
-        M_gameManager.AddState(S_gameManager_Stage);
-        M_gameManager.AddState(S_gameManager_Store);
+        stateManager = gameObject.AddComponent<StateManager>();
+        stageState = gameObject.AddComponent<S_GameManager_Stage>();
+        titleState = gameObject.AddComponent<S_GameManager_Title>();
+        storeState = gameObject.AddComponent<S_GameManager_Store>();
+        stateManager.AddState(titleState);
+        stateManager.AddState(stageState);
+        stateManager.AddState(storeState);
     }
 
     public void OnEvent(EVENT_TYPE eventType, Component sender, object param = null)
@@ -183,9 +183,9 @@ public class M_GameManager : MonoBehaviour, IEventListener, IStateObject
         gameState = GAME_STATE.READY;
     }
 
-    private void OnPause(bool tmp)
+    private void OnPause(bool isPaused)
     {
-        isPause = tmp;
+        isPause = isPaused;
     }
 
     public void ChangeState(GAME_STATE param)
@@ -205,14 +205,14 @@ public class M_GameManager : MonoBehaviour, IEventListener, IStateObject
         {
             //판씬 타이틀이네
             case 0:
-                OnChangeState(S_gameManager_Title);
+                OnChangeState(titleState);
                 break;
             //일단 패씬스테이지
             case 1:
-                OnChangeState(S_gameManager_Stage);
+                OnChangeState(stageState);
                 break;
             case 2:
-                OnChangeState(S_gameManager_Store);
+                OnChangeState(storeState);
                 break;
         }
         StartCoroutine(SceneLoading(sceneNum));

@@ -359,8 +359,8 @@ public class FlatHexGrid<TCell> :
 	/// </summary>
 	private bool IsInsideEdgeGrid(FlatRhombPoint edgePoint)
 	{
-		var faceVertices = edgePoint.GetEdgeFaces();
-		return faceVertices.Any(Contains);
+		var faces = edgePoint.GetEdgeFaces();
+		return faces.Any(Contains);
 	}
 
 
